@@ -1,0 +1,7 @@
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+	/// <summary>
+	/// Receives a turn-based match and whether to launch it directly.
+	/// </summary>
+	public delegate void MatchDelegate(TurnBasedMatch match, bool shouldAutoLaunch);
+}

@@ -1,0 +1,16 @@
+using System;
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+	/// <summary>
+	/// Read-only details of one saved game.
+	/// </summary>
+	public interface ISavedGameMetadata
+	{
+		bool IsOpen { get; }
+		string Filename { get; }
+		string Description { get; }
+		string CoverImageURL { get; }
+		TimeSpan TotalTimePlayed { get; }
+		DateTime LastModifiedTimestamp { get; }
+	}
+}
