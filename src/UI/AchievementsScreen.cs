@@ -113,7 +113,7 @@ namespace UI {
             base.Update();
             
             // Only while idle, so holding Escape cannot restart a transition already under way.
-            if(Visible && TransitionState == TransitionState.Idle && Input.GetKeyDown(KeyCode.Escape)) {
+            if(Visible && TransitionState == TransitionState.None && Input.GetKeyDown(KeyCode.Escape)) {
                 System.Type previousScreenType = uiManager.PreviousScreen;
 
                 if(previousScreenType != null) {
@@ -140,7 +140,7 @@ namespace UI {
             }
             
             // When idle, the offset parked by the transition end handlers is left alone.
-            if(TransitionState != TransitionState.Idle) {
+            if(TransitionState != TransitionState.None) {
                 TransitionOffsetX = transitionOffsetX;
             }
 		}

@@ -160,7 +160,7 @@ namespace UI
 
             // Escape is only handled while the screen is at rest, so a second press during a slide
             // cannot start another transition.
-            if (Visible && TransitionState == TransitionState.Static)
+            if (Visible && TransitionState == TransitionState.None)
             {
                 if (Input.GetKeyDown(KeyCode.Escape))
                 {
@@ -196,7 +196,7 @@ namespace UI
 
             // At rest the offset set by the transition end hooks is kept, so a hidden screen stays
             // parked off-screen.
-            if (TransitionState != TransitionState.Static)
+            if (TransitionState != TransitionState.None)
             {
                 TransitionOffsetX = offsetX;
             }

@@ -199,7 +199,7 @@ namespace UI
 
                 // Enabled state is only changed at rest; during a slide the transition hooks keep
                 // every button disabled.
-                if (TransitionState == TransitionState.Static)
+                if (TransitionState == TransitionState.None)
                 {
                     easyButton.Enabled = easyUnlocked;
                     mediumButton.Enabled = mediumUnlocked;
@@ -213,7 +213,7 @@ namespace UI
 
             base.Update();
 
-            if (Visible && TransitionState == TransitionState.Static)
+            if (Visible && TransitionState == TransitionState.None)
             {
                 if (Input.GetKeyDown(KeyCode.Escape))
                 {
@@ -244,7 +244,7 @@ namespace UI
                     break;
             }
 
-            if (TransitionState != TransitionState.Static)
+            if (TransitionState != TransitionState.None)
             {
                 TransitionOffsetX = offsetX;
             }

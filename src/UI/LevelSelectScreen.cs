@@ -225,7 +225,7 @@ namespace UI
 			// Check Back Navigation
 			
 			// back navigation on key press
-			if(Visible && TransitionState == UI.TransitionState.Busy && Input.GetKeyDown(KeyCode.Escape))
+			if(Visible && TransitionState == UI.TransitionState.None && Input.GetKeyDown(KeyCode.Escape))
 			{
 				Type previousScreen = uiManager.PreviousScreen;
 				if(previousScreen != null) TransitionToScreen(previousScreen);
@@ -253,8 +253,8 @@ namespace UI
 				break;
 			}
 			
-			// In the Busy state, keep the offset left by OnTransitionInEnd.
-			if(TransitionState != UI.TransitionState.Busy)
+			// While idle (None), keep the offset left by OnTransitionInEnd.
+			if(TransitionState != UI.TransitionState.None)
 				TransitionOffsetX = horizontalOffset;
 		}
 		

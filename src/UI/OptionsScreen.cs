@@ -253,7 +253,7 @@ namespace UI {
         {
             base.Update();
 
-            if (Visible && TransitionState == TransitionState.NoTransition)
+            if (Visible && TransitionState == TransitionState.None)
             {
                 if (Input.GetKeyDown(KeyCode.Escape))
                 {

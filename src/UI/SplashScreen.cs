@@ -103,7 +103,7 @@ namespace UI {
 
             // Both conditions are needed: at least 1.5 s on display and the game manager reported
             // as loaded, whichever happens last.
-            if (Visible && TransitionState == TransitionState.NoTransition && Time.time - displayStartTimeS > MIN_DISPLAY_TIME_S && gameManagerLoaded)
+            if (Visible && TransitionState == TransitionState.None && Time.time - displayStartTimeS > MIN_DISPLAY_TIME_S && gameManagerLoaded)
             {
                 transitionGoal = TransitionGoal.Main;
                 this.StartTransitionOut(true);

@@ -347,10 +347,11 @@ namespace UI
                 {
                     // Characters are kept in proportion to the space left after the ellipsis: 20
                     // characters 400 pixels wide, a 300-pixel box and a 30-pixel ellipsis keep
-                    // floor(20 * 0.675) = 13 characters. The font may still shrink afterwards.
+                    // floor(20 * 0.675) = 13 characters. The font may still shrink afterwards. A box
+                    // narrower than the ellipsis, such as one not laid out yet, keeps none.
                     float truncateRatio = (screenWidth - ellipsisWidth) / stringWidth;
 
-                    newText = newText.Substring(0, Mathf.FloorToInt(newText.Length * truncateRatio));
+                    newText = newText.Substring(0, Mathf.Max(0, Mathf.FloorToInt(newText.Length * truncateRatio)));
                     newText += "...";
                 }
 

@@ -265,7 +265,7 @@ namespace UI
             base.Update();
 
             // Escape works only while idle; during a slide it would start a second transition.
-            if (Visible && TransitionState == TransitionState.NotInTransition && Input.GetKeyDown(KeyCode.Escape))
+            if (Visible && TransitionState == TransitionState.None && Input.GetKeyDown(KeyCode.Escape))
             {
                 Type previousScreenType = uiManager.PreviousScreen;
 
