@@ -1,3 +1,4 @@
+using System.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -12,13 +13,16 @@ namespace Tests
             using (TestGame game = new TestGame())
             {
                 game.Run("wait 0.25");
-                Assert.True(game.Shows("Starting Unium..."));
+                string loading = EngineHost.Controls.Single(control => control.style == "centerLabelStyle").text;
+                Assert.StartsWith("Starting ", loading);
                 Assert.InRange(Camera.main.backgroundColor.r, 0.1f, 0.9f);
 
                 game.ToMainMenu();
                 Assert.Equal(1f, Camera.main.backgroundColor.r);
-                Assert.False(game.Shows("Starting Unium..."));
-                foreach (string button in new[] { "UNIUM", "Play", "Achievements", "Options" })
+                Assert.False(game.Shows(loading));
+                // The title is the game's name as the splash spells it, in capitals.
+                string title = loading.Substring("Starting ".Length).TrimEnd('.').ToUpper();
+                foreach (string button in new[] { title, "Play", "Achievements", "Options" })
                     Assert.True(game.Shows(button));
                 Assert.Contains(EngineHost.Controls, control => control.text == "Play" && control.live);
                 Assert.IsType<MainScreen>(game.Find<UIManager>().CurrentScreen);

@@ -28,7 +28,7 @@ namespace UI
 
         private bool disabledOverride;
 
-        private TransitionGoal transitionGoal;
+        private Type targetScreenType;
 
         public MainScreen(UIManager uiManager) : base(uiManager)
         {
@@ -73,36 +73,36 @@ namespace UI
             playButton = new UIButton();
             playButton.Style = uiManager.labelStyle;
             playButton.Text = "Play";
-            playButton.OnClick += OnPlay;
+            playButton.OnClick += delegate { Open(typeof(DifficultySelectScreen)); };
             AddUIObject(playButton);
 
             // Text-less twin of the label button. OnResize stretches it across the full row, so a
             // click anywhere in the row counts.
             playExtraButton = new UIButton();
             playExtraButton.Style = uiManager.labelStyle;
-            playExtraButton.OnClick += OnPlay;
+            playExtraButton.OnClick += delegate { Open(typeof(DifficultySelectScreen)); };
             AddUIObject(playExtraButton);
 
             achievementsButton = new UIButton();
             achievementsButton.Style = uiManager.labelStyle;
             achievementsButton.Text = "Achievements";
-            achievementsButton.OnClick += OnAchievements;
+            achievementsButton.OnClick += delegate { Open(typeof(AchievementsScreen)); };
             AddUIObject(achievementsButton);
 
             achievementsExtraButton = new UIButton();
             achievementsExtraButton.Style = uiManager.labelStyle;
-            achievementsExtraButton.OnClick += OnAchievements;
+            achievementsExtraButton.OnClick += delegate { Open(typeof(AchievementsScreen)); };
             AddUIObject(achievementsExtraButton);
 
             optionsButton = new UIButton();
             optionsButton.Style = uiManager.labelStyle;
             optionsButton.Text = "Options";
-            optionsButton.OnClick += OnOptions;
+            optionsButton.OnClick += delegate { Open(typeof(OptionsScreen)); };
             AddUIObject(optionsButton);
 
             optionsExtraButton = new UIButton();
             optionsExtraButton.Style = uiManager.labelStyle;
-            optionsExtraButton.OnClick += OnOptions;
+            optionsExtraButton.OnClick += delegate { Open(typeof(OptionsScreen)); };
             AddUIObject(optionsExtraButton);
         }
 
@@ -363,21 +363,6 @@ namespace UI
             Visible = false;
             TransitionOffsetX = (TransitionState == TransitionState.TransitionOutLeft) ? -1 * Screen.width : Screen.width;
 
-            Type targetScreenType = null;
-
-            switch (transitionGoal)
-            {
-                case TransitionGoal.Play:
-                    targetScreenType = typeof(DifficultySelectScreen);
-                    break;
-                case TransitionGoal.Achievements:
-                    targetScreenType = typeof(AchievementsScreen);
-                    break;
-                case TransitionGoal.Options:
-                    targetScreenType = typeof(OptionsScreen);
-                    break;
-            }
-
             if (targetScreenType != null)
             {
                 uiManager.ShowScreen(targetScreenType, false);
@@ -400,37 +385,11 @@ namespace UI
             optionsExtraButton.Enabled = enabled;
         }
 
-        private void OnPlay()
+        private void Open(Type screenType)
         {
             uiManager.SoundManager.PlaySound(uiManager.buttonClickAudioClip);
-            transitionGoal = TransitionGoal.Play;
+            targetScreenType = screenType;
             StartTransitionOut(true);
-        }
-
-        private void OnAchievements()
-        {
-            uiManager.SoundManager.PlaySound(uiManager.buttonClickAudioClip);
-            transitionGoal = TransitionGoal.Achievements;
-            StartTransitionOut(true);
-        }
-
-        private void OnOptions()
-        {
-            uiManager.SoundManager.PlaySound(uiManager.buttonClickAudioClip);
-            transitionGoal = TransitionGoal.Options;
-            StartTransitionOut(true);
-        }
-
-        #endregion
-
-        #region TransitionGoal Enum
-
-        private enum TransitionGoal
-        {
-            None = 0,
-            Play,
-            Achievements,
-            Options
         }
 
         #endregion

@@ -123,14 +123,19 @@ namespace UnityEngine
                 Send(script, "OnGUI");
             GUI.EndFrame();
 
-            foreach (Object obj in toDestroy.ToArray())
+            // OnDestroy may destroy more, such as a script's own materials.
+            while (toDestroy.Count > 0)
             {
-                if (obj is MonoBehaviour)
-                    Send((MonoBehaviour)obj, "OnDestroy");
-                obj.destroyed = true;
+                Object[] batch = toDestroy.ToArray();
+                toDestroy.Clear();
+                foreach (Object obj in batch)
+                {
+                    if (obj is MonoBehaviour && !obj.destroyed)
+                        Send((MonoBehaviour)obj, "OnDestroy");
+                    obj.destroyed = true;
+                }
             }
             scene.RemoveAll(component => component.destroyed);
-            toDestroy.Clear();
             EndInput();
         }
 
