@@ -20,6 +20,8 @@ public class GameGrid : MonoBehaviour
 	private GameTile pointerTile;
 	private int segmentsSincePress;
 	private bool solved;
+	private int viewWidth;
+	private int viewHeight;
 
 	/// <summary>
 	/// Null outside the board.
@@ -65,13 +67,7 @@ public class GameGrid : MonoBehaviour
 			}
 		}
 
-		// The view is centred on the board, so keeping the HUD's height clear above it keeps the
-		// same clear below; half a tile is kept free around the board.
-		Camera camera = Camera.main;
-		float hudPercentage = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height);
-		camera.orthographicSize = Mathf.Max(0.5f * (level.Rows + 1) * tiles[0, 0].Height / (1 - 2 * hudPercentage),
-			0.5f * (level.Cols + 1) * tiles[0, 0].Width / camera.aspect);
-		backgroundGrid.RecreateBackgroundGrid(2 * camera.orthographicSize * camera.aspect, 2 * camera.orthographicSize, level.Rows, level.Cols, tilePrefab);
+		FitView();
 	}
 
 	/// <summary>
@@ -173,11 +169,14 @@ public class GameGrid : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Maps the pointer to the tile under it while a level is played: the press selects that tile
-	/// and each other tile entered with the button held is selected after it.
+	/// Fits the view again when the screen changes. Maps the pointer to the tile under it while a
+	/// level is played: the press selects that tile and each other tile entered with the button
+	/// held is selected after it.
 	/// </summary>
 	void Update()
 	{
+		if (tiles != null && (Screen.width != viewWidth || Screen.height != viewHeight))
+			FitView();
 		if (tiles == null || solved || !Input.GetMouseButton(0))
 			return;
 
@@ -195,6 +194,24 @@ public class GameGrid : MonoBehaviour
 		else if (tile != null && tile != pointerTile)
 			tile.Select(false);
 		pointerTile = tile;
+	}
+
+	/// <summary>
+	/// Sizes the view to the board for the screen as it is now. The view is centred on the board,
+	/// so keeping the HUD's height clear above it keeps the same clear below; half a tile is kept
+	/// free around the board. The background fills the rest.
+	/// </summary>
+	private void FitView()
+	{
+		int rows = tiles.GetLength(0);
+		int cols = tiles.GetLength(1);
+		Camera camera = Camera.main;
+		float hudPercentage = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height);
+		viewWidth = Screen.width;
+		viewHeight = Screen.height;
+		camera.orthographicSize = Mathf.Max(0.5f * (rows + 1) * tiles[0, 0].Height / (1 - 2 * hudPercentage),
+			0.5f * (cols + 1) * tiles[0, 0].Width / camera.aspect);
+		backgroundGrid.RecreateBackgroundGrid(2 * camera.orthographicSize * camera.aspect, 2 * camera.orthographicSize, rows, cols, tilePrefab);
 	}
 
 	private void RemoveSegment(GameLineSegment segment, bool userInteraction)

@@ -181,21 +181,21 @@ public class MusicManager : MonoBehaviour
     		{
     			currentTrackLoopCount++;
     			if (currentTrackLoopCount > 4)
-					PlayNewTrack();
+					PlayNewTrack(true);
     			else if (currentTrackLoopCount > 3)
     			{
     				if (Random.Range(0, 4) < 3)
-    					PlayNewTrack();
+    					PlayNewTrack(true);
     			}
     			else if (currentTrackLoopCount > 2)
     			{
     				if (Random.Range(0, 2) < 1)
-    					PlayNewTrack();
+    					PlayNewTrack(true);
     			}
     			else if (currentTrackLoopCount > 1)
     			{
     				if (Random.Range(0, 4) < 1)
-    					PlayNewTrack();
+    					PlayNewTrack(true);
     			}
     		}
     		currentTrackLastPlayTimeS = currentTime;
@@ -387,9 +387,9 @@ public class MusicManager : MonoBehaviour
 						if (volume <= 0)
 						{
 							volume = 0;
-							// The position is saved before stopping, so this track can later
-							// resume from here.
-							if (audioSource.clip != null)
+							// The position is saved as the source stops, and not again once it
+							// has, so this track can later resume from here.
+							if (audioSource.clip != null && audioSource.isPlaying)
 								musicData[audioSource.clip].lastTimeS = audioSource.time;
 							audioSource.Stop();
 						}
@@ -437,7 +437,7 @@ public class MusicManager : MonoBehaviour
 					if (volume <= 0)
 					{
 						volume = 0;
-						if (audioSource.clip != null)
+						if (audioSource.clip != null && audioSource.isPlaying)
 							musicData[audioSource.clip].lastTimeS = audioSource.time;
 						audioSource.Stop();
 					}

@@ -28,9 +28,13 @@ namespace UI {
             }
         }
         
+        /// <summary>
+        /// A container is busy while its parent is, so the buttons of an entry inside a list
+        /// being dragged ignore the press too.
+        /// </summary>
         public virtual bool Busy {
             get {
-                return false;
+                return Parent != null && Parent.Busy;
             }
         }
         
