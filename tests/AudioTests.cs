@@ -187,8 +187,15 @@ namespace Tests
                 game.ToMainMenu();
                 game.PlayLevel("Beginner", 0);
                 string first = Assert.Single(game.PlayingClips());
-                game.Run("wait 310");
-                Assert.NotEqual(first, Assert.Single(game.PlayingClips()));
+                // A minute's track wraps for the fifth time by 300 s at the latest; the change may
+                // come sooner, by chance, and a later one may bring the first track back.
+                bool changed = false;
+                for (int i = 0; i < 61 && !changed; i++)
+                {
+                    game.Run("wait 5");
+                    changed = game.PlayingClips().Any(clip => clip != first);
+                }
+                Assert.True(changed);
             }
         }
 
