@@ -8,15 +8,12 @@ namespace UnityEngine
 {
     public class Texture2D : Object
     {
+        /// <summary>
+        /// A blank placeholder: there is nothing to draw.
+        /// </summary>
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
-
-        public int width { get; private set; }
-
-        public int height { get; private set; }
     }
 
     public class GUIContent

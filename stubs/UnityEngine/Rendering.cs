@@ -137,7 +137,7 @@ namespace UnityEngine
                     Mathf.Abs(point.y - transform.position.y) > 0.5f * transform.localScale.y)
                     continue;
                 hit = true;
-                hitInfo = new RaycastHit { collider = collider, point = point, distance = distance };
+                hitInfo = new RaycastHit { collider = collider, distance = distance };
             }
             return hit;
         }
