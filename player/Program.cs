@@ -121,14 +121,21 @@ namespace Player
         }
 
         /// <summary>
-        /// What the screen holds: the camera's colour, the GUI controls of the last frame, then
-        /// the renderers on screen with the materials they show.
+        /// What the screen holds: the camera's colour, the frame rate the game asked for and the
+        /// audio sources playing, the GUI controls of the last frame, then the renderers on screen
+        /// with the materials they show.
         /// </summary>
         public static string Describe()
         {
             StringBuilder text = new StringBuilder();
             Color background = Camera.main.backgroundColor;
             text.AppendLine(Invariant("camera {0:0.00} {1:0.00} {2:0.00}", background.r, background.g, background.b));
+            text.AppendLine(Invariant("frame rate {0}", Application.targetFrameRate));
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+            {
+                if (source.isPlaying)
+                    text.AppendLine(Invariant("audio {0} time {1:0.00} volume {2:0.00}", source.clip.name, source.time, source.volume));
+            }
             foreach (GUIControl control in EngineHost.Controls)
             {
                 text.AppendLine(Invariant("{0} \"{1}\" [{2}]{3} {4:0},{5:0} {6:0}x{7:0} alpha {8:0.00}{9}", control.kind, control.text, control.style,

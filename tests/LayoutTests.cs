@@ -14,7 +14,8 @@ namespace Tests
             using (TestGame game = new TestGame(720, 1280))
             {
                 game.ToMainMenu();
-                portraitMenu = game.Run("screen");
+                // as many frames as the resized run below, so the music is as far on
+                portraitMenu = game.Run("frames 1", "screen");
                 game.Click("Options");
                 portraitOptions = game.Run("screen");
             }

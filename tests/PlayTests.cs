@@ -110,7 +110,7 @@ namespace Tests
                 game.Draw((1, 0), (2, 0));
                 game.Run("wait 1");
                 Assert.False(game.Shows("hintButtonCheckedStyle"));
-                Assert.True(game.Shows("resetButtonStyle"));
+                Assert.Equal(1f, game.Controls("resetButtonStyle").Single().alpha);
 
                 game.Click("backButtonStyle");
                 Assert.IsType<LevelSelectScreen>(game.Find<UIManager>().CurrentScreen);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UI;
 using UnityEngine;
@@ -27,6 +28,20 @@ namespace Tests
                 Assert.Contains(EngineHost.Controls, control => control.text == "Play" && control.live);
                 Assert.IsType<MainScreen>(game.Find<UIManager>().CurrentScreen);
                 Assert.Equal(new[] { "music_menu" }, game.PlayingClips());
+            }
+        }
+
+        [Fact]
+        public void ScreenShowsTheFrameRateAndThePlayingAudioAfterTheCamera()
+        {
+            using (TestGame game = new TestGame(platform: RuntimePlatform.Android))
+            {
+                game.ToMainMenu();
+                string[] lines = game.Run("screen").Split(Environment.NewLine);
+                Assert.StartsWith("camera ", lines[0]);
+                Assert.Equal("frame rate 15", lines[1]);
+                Assert.Matches(@"^audio music_menu time \d+\.\d\d volume 0\.60$", lines[2]);
+                Assert.DoesNotContain(lines.Skip(3), line => line.StartsWith("audio "));
             }
         }
     }

@@ -277,6 +277,8 @@ namespace UI
 						showHintButtonCrossFading = false;
 						resetButton.Visible = !showHintButton;
 						hintCheckBox.Visible = showHintButton;
+						resetButton.Alpha = showHintButton ? 0 : 1;
+						hintCheckBox.Alpha = showHintButton ? 1 : 0;
 						// Controls are enabled only if no override and no screen or level
 						// transition is running; otherwise the transition end enables them.
 						resetButton.Enabled = !disabledOverride && TransitionState == UI.TransitionState.None && levelTransitionState == LevelTransitionState.None;
