@@ -132,7 +132,7 @@ public class SoundManager : MonoBehaviour {
 				
 					// Only prioritized clips may displace a busy source; the displaced listener is
 					// told false before the new callback replaces it.
-					if(!played && prioritize) {
+					if(!played && prioritize && sources.Count > 0) {
 						AudioSourceData srcData;
 						if(oldestSourceIndex > -1)
 							srcData = sources[oldestSourceIndex];

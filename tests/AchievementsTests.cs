@@ -20,6 +20,8 @@ namespace Tests
                 game.Run("wait 0.5");
                 Assert.True(game.Shows("Achievement Unlocked"));
                 Assert.True(game.Shows("First Solve"));
+                // the labels are as wide as their text, inside the banner's stripe
+                Assert.True(game.Controls("Achievement Unlocked").Single().rect.xMax < game.Controls("backgroundStripeStyle").Last().rect.xMax);
 
                 game.Run("wait 2");
                 // Win screen, board, level list, difficulty list, main menu.

@@ -57,6 +57,14 @@ namespace Tests
                 Assert.DoesNotContain("oldest", game.PlayingClips());
                 Assert.False(results["oldest"]);
                 Assert.Equal(9, game.PlayingClips().Length);
+
+                // with no pool at all even a prioritized sound is refused
+                SoundManager noSounds = new GameObject("NoSounds").AddComponent<SoundManager>();
+                noSounds.audioSource = sounds.audioSource;
+                game.Run("frames 1");
+                noSounds.PlaySound(Clip("unplayed"), true, success => results.Add("unplayed", success));
+                game.Run("frames 1");
+                Assert.False(results["unplayed"]);
             }
         }
 

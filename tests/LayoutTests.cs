@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UI;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +8,24 @@ namespace Tests
 {
     public class LayoutTests
     {
+        [Fact]
+        public void ACloneDrawsTheTextImageAndTruncationOfItsOriginal()
+        {
+            using (TestGame game = new TestGame())
+            {
+                UIObject truncated = new UIObject { Width = 0.1f, Height = 0.1f, FontScale = 0.05f, TruncateText = true, Text = "A text longer than its box", Texture2D = new Texture2D(8, 8) };
+                UIObject plain = new UIObject { Width = 1, Height = 0.1f, FontScale = 0.05f, Text = "Play" };
+                foreach (UIObject clone in new[] { truncated.Clone(), plain.Clone() })
+                {
+                    clone.Update();
+                    clone.OnGUI();
+                }
+
+                Assert.Equal(new[] { "A te...", "Play" }, EngineHost.Controls.Select(control => control.text));
+                Assert.Equal(new[] { true, false }, EngineHost.Controls.Select(control => control.hasImage));
+            }
+        }
+
         [Fact]
         public void ResizingLaysTheScreensOutAgainAsIfStartedAtTheNewSize()
         {

@@ -90,6 +90,34 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AScreenThatTheManagerHidesAfterItWasLeftOnceShowsNoOtherScreen()
+        {
+            (Type screen, Action<TestGame> leaveAndReturn)[] cases =
+            {
+                (typeof(MainScreen), game => { game.Click("Play"); game.Key("Escape"); }),
+                (typeof(DifficultySelectScreen), game => { game.Click("Play"); game.Click("Beginner"); game.Key("Escape"); }),
+                (typeof(LevelSelectScreen), game => { game.PlayLevel("Beginner", 0); game.Key("Escape"); }),
+                (typeof(HUDScreen), game => { game.PlayLevel("Beginner", 0); game.Key("Escape"); game.Key("Escape"); game.Key("Escape"); game.PlayLevel("Beginner", 0); }),
+                (typeof(OptionsScreen), game => { game.Click("Options"); game.Click("Credits"); game.Key("Escape"); }),
+                (typeof(CreditsScreen), game => { game.Click("Options"); game.Click("Credits"); game.Key("Escape"); game.Click("Credits"); }),
+                (typeof(AchievementsScreen), game => { game.Click("Achievements"); game.Key("Escape"); game.Click("Achievements"); }),
+            };
+            foreach ((Type screen, Action<TestGame> leaveAndReturn) in cases)
+            {
+                using (TestGame game = new TestGame())
+                {
+                    game.ToMainMenu();
+                    leaveAndReturn(game);
+                    Assert.Equal(screen, game.Find<UIManager>().CurrentScreen.GetType());
+
+                    game.Find<UIManager>().HideScreen(screen, false);
+                    game.Run("wait 1.5");
+                    Assert.All(EngineHost.Controls, control => Assert.Equal("backButtonStyle", control.style));
+                }
+            }
+        }
+
         /// <summary>
         /// From the main menu into a level, to the credits and to the achievements, going back
         /// from each with goBack and checking each screen on the way.

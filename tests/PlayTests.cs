@@ -142,6 +142,8 @@ namespace Tests
                 Assert.True(game.Shows("SOLVED!"));
                 Assert.True(game.Shows("Next: Beginner-02"));
                 Assert.True(game.Shows("Steps"));
+                // the lines are as wide as their text, inside the stripe
+                Assert.True(game.Controls("Next: Beginner-02").Single().rect.xMax < game.Controls("backgroundStripeStyle").Last().rect.xMax);
 
                 game.Click("playButtonStyle", 2);
                 Assert.False(game.Shows("SOLVED!"));
@@ -170,6 +172,7 @@ namespace Tests
                 game.Run("wait 2.5");
                 Assert.True(game.Shows("Now available:"));
                 Assert.True(game.Shows("Easy Difficulty"));
+                Assert.True(game.Controls("Now available:").Single().rect.xMax < game.Controls("backgroundStripeStyle").Last().rect.xMax);
 
                 game.Click("playButtonStyle", 2);
                 Assert.IsType<LevelSelectScreen>(game.Find<UIManager>().CurrentScreen);

@@ -216,12 +216,12 @@ namespace UI {
 
 			achievementUnlockedText.Left = (totalLeft + achievementIcon.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
 			achievementUnlockedText.Top = 0.01f + (popupWindow.Height - 0.02f) * 0.1f;
-			achievementUnlockedText.Width = unlockedTextWidth;
+			achievementUnlockedText.Width = unlockedTextWidth / Screen.width;
 			achievementUnlockedText.Height = (popupWindow.Height - 0.02f) * 0.3f;
 
 			achievementNameText.Left = (totalLeft + achievementIcon.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
 			achievementNameText.Top = 0.01f + (popupWindow.Height - 0.02f) * 0.3f;
-			achievementNameText.Width = nameTextWidth;
+			achievementNameText.Width = nameTextWidth / Screen.width;
 			achievementNameText.Height = (popupWindow.Height - 0.02f) * 0.6f;
 
 			base.OnResize ();

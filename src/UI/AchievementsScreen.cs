@@ -312,6 +312,7 @@ namespace UI {
             // screen with a transition.
             if(targetScreenType != null) {
                 uiManager.ShowScreen(targetScreenType, true);
+                targetScreenType = null;
             }
 
             // Ends the situation begun in Show, whichever way the screen left.

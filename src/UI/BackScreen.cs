@@ -59,12 +59,12 @@ namespace UI {
 		public override void Update() {
             base.Update();
 
-            // Follows the screen's Enabled, but only re-enables while visible, so a hidden overlay
-            // keeps its button off.
+            // Follows the screen's Enabled, but only re-enables while visible and not fading, so a
+            // hidden or fading overlay keeps its button off.
             if(this.Enabled != this.backButton.Enabled) {
                 if(this.Enabled == false) {
                     this.backButton.Enabled = false;
-                } else if(Visible == true) {
+                } else if(Visible == true && TransitionState == TransitionState.None) {
                     this.backButton.Enabled = true;
                 }
             }

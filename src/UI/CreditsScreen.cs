@@ -405,6 +405,7 @@ namespace UI
             if (targetScreenType != null)
             {
                 uiManager.ShowScreen(targetScreenType, true);
+                targetScreenType = null;
             }
         }
 

@@ -554,6 +554,7 @@ namespace UI
                     }
                     break;
             }
+            transitionGoal = TransitionGoal.None;
         }
 
         #endregion

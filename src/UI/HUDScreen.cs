@@ -534,6 +534,7 @@ namespace UI
 				}
 
 				uiManager.ShowScreen (targetScreenType, true);
+				targetScreenType = null;
 			}
 		}
 

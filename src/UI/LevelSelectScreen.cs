@@ -454,6 +454,7 @@ namespace UI
 				if(targetScreenType != null) uiManager.ShowScreen(targetScreenType, true);
 				break;
 			}
+			transitionGoal = TransitionGoal.None;
 
 			FramerateManager.EndSituation(FramerateManager.Situation.UIAnimation);
 		}

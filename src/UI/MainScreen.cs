@@ -367,6 +367,7 @@ namespace UI
             {
                 uiManager.ShowScreen(targetScreenType, false);
                 uiManager.ShowScreen(typeof(BackScreen), false);
+                targetScreenType = null;
             }
         }
 

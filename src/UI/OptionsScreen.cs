@@ -389,7 +389,9 @@ namespace UI {
             // the box.
             float desiredButtonWidth = UnityEngine.Screen.width * 0.9f - (tilesLeft * UnityEngine.Screen.width) - (1.25f * cellWidthRelH * UnityEngine.Screen.height);
             int desiredButtonHeight = Mathf.RoundToInt(cellWidthRelH * UnityEngine.Screen.height);
-            int desiredFontSize = UIManager.GetFontSizeForSpace(hintsButton.Text, hintsButton.Style, desiredButtonHeight, desiredButtonWidth);
+            int desiredFontSize = UIManager.GetFontSizeForSpace(backtraceButton.Text, backtraceButton.Style, desiredButtonHeight, desiredButtonWidth);
+            desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
+            desiredFontSize = UIManager.GetFontSizeForSpace(hintsButton.Text, hintsButton.Style, desiredButtonHeight, desiredButtonWidth);
             // Each step shrinks the shared height to the largest font that fits every label
             // checked so far, so all option labels end up the same size.
             desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
@@ -576,6 +578,7 @@ namespace UI {
                 // Credits opens without the flag other targets get; what the flag means is decided
                 // by ShowScreen.
                 this.uiManager.ShowScreen(targetScreenType, targetScreenType != typeof(CreditsScreen));
+                targetScreenType = null;
             }
         }
 

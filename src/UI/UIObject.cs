@@ -361,6 +361,7 @@ namespace UI
             else
             {
                 style.fontSize = UIManager.GetFontSizeForSpace(text, style, Mathf.RoundToInt(fontScale * Screen.height), screenWidth);
+                content.text = text;
             }
         }
 
@@ -389,15 +390,18 @@ namespace UI
         /// </summary>
         protected void Copy(UIObject uiObject)
         {
-            // Fields are written directly, bypassing the change checks; only the style goes
-            // through its setter, so the target gets its own copy and is marked dirty.
+            // Fields are written directly, bypassing the change checks; only the style, text and
+            // image go through their setters, so the target gets its own style copy, is marked
+            // dirty and draws the same content.
             uiObject.width = width;
             uiObject.height = height;
             uiObject.left = left;
             uiObject.top = top;
             uiObject.fontScale = fontScale;
             uiObject.Style = style;
-            uiObject.text = text;
+            uiObject.Text = text;
+            uiObject.Texture2D = texture2D;
+            uiObject.truncateText = truncateText;
             uiObject.alpha = alpha;
             uiObject.enabled = enabled;
             uiObject.visible = visible;

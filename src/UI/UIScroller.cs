@@ -68,7 +68,7 @@ namespace UI
             }
             set
             {
-                percentage = value / (contentSize - displaySize);
+                percentage = contentSize > displaySize ? (value / (contentSize - displaySize)) : 0;
             }
         }
 

@@ -551,12 +551,12 @@ namespace UI
 
             difficultyAvailableObject.Left = (tempLeft + difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             difficultyAvailableObject.Top = 0.01f + (difficultyUnlockedLine.Height - 0.02f) * 0.1f;
-            difficultyAvailableObject.Width = difficultyAvailableWidth;
+            difficultyAvailableObject.Width = difficultyAvailableWidth / Screen.width;
             difficultyAvailableObject.Height = (difficultyUnlockedLine.Height - 0.02f) * 0.3f;
 
             difficultyText.Left = (tempLeft + difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             difficultyText.Top = 0.01f + (difficultyUnlockedLine.Height - 0.02f) * 0.3f;
-            difficultyText.Width = difficultyWidth;
+            difficultyText.Width = difficultyWidth / Screen.width;
             difficultyText.Height = (difficultyUnlockedLine.Height - 0.02f) * 0.6f;
 
             // Invisible label-styled hit area over the text, reaching to BUTTON_PERCENTAGE of the
@@ -593,12 +593,12 @@ namespace UI
 
             nextDetailsText.Left = (tempLeft + nextPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             nextDetailsText.Top = 0.01f + (nextLevelLine.Height - 0.02f) * 0.1f;
-            nextDetailsText.Width = nextDetailsWidth;
+            nextDetailsText.Width = nextDetailsWidth / Screen.width;
             nextDetailsText.Height = (nextLevelLine.Height - 0.02f) * 0.3f;
 
             nextNameText.Left = (tempLeft + nextPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             nextNameText.Top = 0.01f + (nextLevelLine.Height - 0.02f) * 0.3f;
-            nextNameText.Width = nextWidth;
+            nextNameText.Width = nextWidth / Screen.width;
             nextNameText.Height = (nextLevelLine.Height - 0.02f) * 0.6f;
 
             nextButton.Left = (tempLeft + nextLevelLine.Height * Screen.height) / Screen.width;
