@@ -22,7 +22,7 @@ public class BackgroundGrid : MonoBehaviour
 		float tileWidth = 0;
 		float tileHeight = 0;
 		
-		// Taken only to read the tile size. Line 34 rewinds the pool, so this tile is handed out
+		// Taken only to read the tile size. Resetting poolUsage below rewinds the pool, so this tile is handed out
 		// again by the loop.
 		GameTile tile = GetBackgroundTile(backgroundTile);
 		

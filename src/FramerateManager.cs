@@ -81,19 +81,19 @@ public class FramerateManager : MonoBehaviour
 					switch(situation)
 					{
 						case Situation.UITransition:
-							desiredFrameRateForSituation = (60);
+							desiredFrameRateForSituation = 60;
 							break;
 
 						case Situation.UIAnimation:
-							desiredFrameRateForSituation = (30);
+							desiredFrameRateForSituation = 30;
 							break;
 
 						case Situation.GameTransition:
-							desiredFrameRateForSituation = (60);
+							desiredFrameRateForSituation = 60;
 							break;
 
 						case Situation.Gameplay:
-							desiredFrameRateForSituation = (30);
+							desiredFrameRateForSituation = 30;
 							break;
 					}
 				}
@@ -107,7 +107,7 @@ public class FramerateManager : MonoBehaviour
 				desiredFrameRate = 15;
 
 			if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
-				Application.targetFrameRate = (desiredFrameRate);
+				Application.targetFrameRate = desiredFrameRate;
 		}
 	}
 
@@ -118,8 +118,7 @@ public class FramerateManager : MonoBehaviour
 		// Always true once Awake has filled every value; a call before Awake changes nothing.
 		if(situations.ContainsKey(situation))
 		{
-			int value = situations[situation];
-			situations[situation] = (value + 1);
+			situations[situation]++;
 			dirty = true;
 		}
 	}
@@ -128,13 +127,12 @@ public class FramerateManager : MonoBehaviour
 	{
 		if(situations.ContainsKey(situation))
 		{
-			int value = situations[situation];
-			value = value - 1;
+			int value = situations[situation] - 1;
 			// Clamped so an unmatched End cannot drive the count negative and swallow a later
 			// Begin.
 			if(value < 0)
 				value = 0;
-			situations[situation] = (value);
+			situations[situation] = value;
 			dirty = true;
 		}
 	}

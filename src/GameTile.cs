@@ -255,7 +255,7 @@ public class GameTile : MonoBehaviour
 	// Checks whether tile can be a starting point for a new line segment
 	public bool CanStartLine()
 	{
-		return !isStartTile ? true : true;
+		return true;
 	}
 
 	// Check whether a new line segment is allowed
