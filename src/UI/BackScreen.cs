@@ -62,9 +62,9 @@ namespace UI {
             // Follows the screen's Enabled, but only re-enables while visible and not fading, so a
             // hidden or fading overlay keeps its button off.
             if(this.Enabled != this.backButton.Enabled) {
-                if(this.Enabled == false) {
+                if(!this.Enabled) {
                     this.backButton.Enabled = false;
-                } else if(Visible == true && TransitionState == TransitionState.None) {
+                } else if(Visible && TransitionState == TransitionState.None) {
                     this.backButton.Enabled = true;
                 }
             }
@@ -87,8 +87,8 @@ namespace UI {
 		}
 		
 		public override void OnResize() {
-            this.backButton.Left = (0.01f * Screen.height/Screen.width);
-            this.backButton.Top = 0.0f + 0.01f;
+            this.backButton.Left = UIManager.HUD_PADDING_SCREEN_PERCENTAGE * Screen.height/Screen.width;
+            this.backButton.Top = UIManager.HUD_PADDING_SCREEN_PERCENTAGE;
             // Square button one HUD height tall less 0.01 on each side; e.g. HUD 0.1 at 1000x600
             // gives height 0.08, width 0.048.
             this.backButton.Width = (UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) - 0.02f) * Screen.height/Screen.width;
@@ -98,10 +98,10 @@ namespace UI {
             // so keep the back button below it.
             if(Application.platform == RuntimePlatform.IPhonePlayer && GameManager.IOSVersion > 6) {
                 // 40 on dense displays (dpi 320 or more), else 20.
-                float screenHUDHeight = (Screen.dpi >= 320) ? 40.0f : 20.0f;
+                float statusBarHeight = (Screen.dpi >= 320) ? 40.0f : 20.0f;
 
-                if((this.backButton.Top * Screen.height) < screenHUDHeight) {
-                    this.backButton.Top = screenHUDHeight / Screen.height;
+                if((this.backButton.Top * Screen.height) < statusBarHeight) {
+                    this.backButton.Top = statusBarHeight / Screen.height;
                 }
             }
             

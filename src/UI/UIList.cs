@@ -128,7 +128,7 @@ namespace UI
                             potentialScroll = true;
                         }
 
-                        // Initialize the position that is used to determine the difference in distance moved since the last Update call
+                        // Remember the press position; the scroll threshold is measured from it
                         startMousePosition.Set(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z);
                     }
                 }
@@ -194,8 +194,8 @@ namespace UI
                     // entries of height 0.1 on a 1080-pixel screen give 324 pixels.
                     for (int i = 0; i < scrollToEntryIndex; i++)
                     {
-                        UIObject level = this[i];
-                        scrollAmount += level.Height * Screen.height;
+                        UIObject entry = this[i];
+                        scrollAmount += entry.Height * Screen.height;
                     }
 
                     scroller.ScrollAmount = scrollAmount;

@@ -82,8 +82,8 @@ namespace UI
         {
             // Ticks per second = 10,000,000
             long nowTicks100ns = DateTime.Now.Ticks;
-            float timeDeltaSeconds = (nowTicks100ns - lastUpdate100ns) / 10000000f;
-            float scrollPercentageDelta;
+            float timeDeltaSeconds = (nowTicks100ns - lastUpdate100ns) / (float)SECONDS_TO_100_NANOSECONDS;
+            float speedDelta;
 
             if (isScrolling)
             {
@@ -108,7 +108,7 @@ namespace UI
 
                     if (contentSize > 2f * displaySize)
                     {
-                        scrollDelta = (mousePosition - lastMousePosition);
+                        scrollDelta = mousePosition - lastMousePosition;
                     }
                     else
                     {
@@ -164,8 +164,8 @@ namespace UI
                     // direction.
                     if (lastSpeed < 0f)
                     {
-                        scrollPercentageDelta = actualDeceleration * timeDeltaSeconds;
-                        lastSpeed += scrollPercentageDelta;
+                        speedDelta = actualDeceleration * timeDeltaSeconds;
+                        lastSpeed += speedDelta;
 
                         if (lastSpeed > 0f)
                         {
@@ -174,8 +174,8 @@ namespace UI
                     }
                     else
                     {
-                        scrollPercentageDelta = actualDeceleration * timeDeltaSeconds;
-                        lastSpeed -= scrollPercentageDelta;
+                        speedDelta = actualDeceleration * timeDeltaSeconds;
+                        lastSpeed -= speedDelta;
 
                         if (lastSpeed < 0f)
                         {
@@ -190,21 +190,21 @@ namespace UI
                 {
                     if (bounceReturning)
                     {
-                        float previousDeceleration = 0f;
+                        float returnDeceleration = 0f;
 
                         if (contentSize > displaySize)
                         {
-                            previousDeceleration = deceleration * displaySize / (contentSize - displaySize);
+                            returnDeceleration = deceleration * displaySize / (contentSize - displaySize);
                         }
 
                         // The return accelerates over the first half of the recorded depth and
                         // decelerates over the second, using the normal deceleration.
                         if (-percentage <= 0.5f * bounceDistance)
                         {
-                            previousDeceleration *= -1f;
+                            returnDeceleration *= -1f;
                         }
 
-                        percentage += 0.5f * previousDeceleration * timeDeltaSeconds * timeDeltaSeconds + lastSpeed * timeDeltaSeconds;
+                        percentage += 0.5f * returnDeceleration * timeDeltaSeconds * timeDeltaSeconds + lastSpeed * timeDeltaSeconds;
 
                         // Reaching or crossing the edge snaps to it, stops, and restores the
                         // normal deceleration for the next fling.
@@ -227,7 +227,7 @@ namespace UI
                         else
                         {
                             // v = Sqrt(u^2 + 2as), where ^ is squared
-                            float expectedPercentageSpeedSquared = lastSpeed * lastSpeed + 2f * previousDeceleration * (percentage - previousScrollPercentage);
+                            float expectedPercentageSpeedSquared = lastSpeed * lastSpeed + 2f * returnDeceleration * (percentage - previousScrollPercentage);
 
                             lastSpeed = Mathf.Sqrt(expectedPercentageSpeedSquared);
 
@@ -268,11 +268,11 @@ namespace UI
                                 // within 0.02 of the content: speed 0.5, display 1000 and content
                                 // 3000 give 0.125 / 0.00667, about 18.75. It is never lowered
                                 // here.
-                                float temp = 0.5f * percentageSpeedSquared / (0.02f * displaySize / contentSize);
+                                float requiredDeceleration = 0.5f * percentageSpeedSquared / (0.02f * displaySize / contentSize);
 
-                                if (actualDeceleration < temp)
+                                if (actualDeceleration < requiredDeceleration)
                                 {
-                                    actualDeceleration = temp;
+                                    actualDeceleration = requiredDeceleration;
                                 }
                             }
                             else
@@ -287,19 +287,19 @@ namespace UI
                     // Mirror of the top edge with the direction reversed.
                     if (bounceReturning)
                     {
-                        float previousDeceleration = 0f;
+                        float returnDeceleration = 0f;
                         
                         if (contentSize > displaySize)
                         {
-                            previousDeceleration = deceleration * displaySize / (contentSize - displaySize);
+                            returnDeceleration = deceleration * displaySize / (contentSize - displaySize);
                         }
 
                         if (percentage - 1f <= 0.5f * bounceDistance)
                         {
-                            previousDeceleration *= -1f;
+                            returnDeceleration *= -1f;
                         }
 
-                        percentage -= 0.5f * previousDeceleration * timeDeltaSeconds * timeDeltaSeconds + lastSpeed * timeDeltaSeconds;
+                        percentage -= 0.5f * returnDeceleration * timeDeltaSeconds * timeDeltaSeconds + lastSpeed * timeDeltaSeconds;
 
                         if (percentage <= 1f)
                         {
@@ -320,7 +320,7 @@ namespace UI
                         else
                         {
                             // v = Sqrt(u^2 + 2as), where ^ is squared
-                            float expectedPercentageSpeedSquared = lastSpeed * lastSpeed + 2f * previousDeceleration * (previousScrollPercentage - percentage);
+                            float expectedPercentageSpeedSquared = lastSpeed * lastSpeed + 2f * returnDeceleration * (previousScrollPercentage - percentage);
 
                             lastSpeed = Mathf.Sqrt(expectedPercentageSpeedSquared);
 
@@ -355,11 +355,11 @@ namespace UI
                             {
                                 // a = speed^2 / (2 * distance to bounce from bottom)
                                 float percentageSpeedSquared = lastSpeed * lastSpeed;
-                                float temp = 0.5f * percentageSpeedSquared / (0.02f * displaySize / contentSize);
+                                float requiredDeceleration = 0.5f * percentageSpeedSquared / (0.02f * displaySize / contentSize);
 
-                                if (actualDeceleration < temp)
+                                if (actualDeceleration < requiredDeceleration)
                                 {
-                                    actualDeceleration = temp;
+                                    actualDeceleration = requiredDeceleration;
                                 }
                             }
                             else
