@@ -198,12 +198,12 @@ namespace UI {
 			// Font size is fitted to 40% of the window height and the middle width minus the icon
 			// and a 0.01-height gap.
 			achievementUnlockedTextStyle.fontSize = UIManager.GetFontSizeForSpace(achievementUnlockedText.Text, achievementUnlockedTextStyle, Mathf.RoundToInt(popupWindow.Height * 0.4f * Screen.height), Screen.width * middleWidth - achievementIcon.Width * Screen.width - 0.01f * Screen.height);
-			achievementUnlockedText.FontScale = ((float)achievementUnlockedTextStyle.fontSize / Screen.height);
+			achievementUnlockedText.FontScale = (float)achievementUnlockedTextStyle.fontSize / Screen.height;
 			float unlockedTextWidth = UIManager.GetStringWidth(achievementUnlockedText.Text, achievementUnlockedTextStyle);
 
 			GUIStyle achievementNameTextStyle = achievementNameText.Style;
 			achievementNameTextStyle.fontSize = UIManager.GetFontSizeForSpace(achievementNameText.Text, achievementNameTextStyle, Mathf.RoundToInt(popupWindow.Height * 0.75f * Screen.height), Screen.width * middleWidth - achievementIcon.Width * Screen.width - 0.01f * Screen.height);
-			achievementNameText.FontScale = ((float)achievementNameTextStyle.fontSize / Screen.height);
+			achievementNameText.FontScale = (float)achievementNameTextStyle.fontSize / Screen.height;
 			float nameTextWidth = UIManager.GetStringWidth(achievementNameText.Text, achievementNameTextStyle);
 
 			// The icon and the wider of the two labels are centered as one block in pixels, then

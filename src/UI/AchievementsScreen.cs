@@ -92,7 +92,7 @@ namespace UI {
 
         public override void TransitionToScreen(System.Type screenType) {
             if(Visible) {
-                // Read in OnTransitionOutEnd, which shows this screen once the slide out finishes.
+                // Read in OnTransitionOutEnd, which shows the target screen once the slide out finishes.
                 this.targetScreenType = screenType;
 
                 uiManager.HideScreen(typeof(BackScreen), false);
@@ -152,7 +152,7 @@ namespace UI {
             float tileRelativeHeight = 0.0625f;
 
             if(isLandscape) {
-                tileRelativeHeight = (1.0f/12.0f);
+                tileRelativeHeight = 1.0f/12.0f;
             }
 
             // Pixels, e.g. 1000x600 landscape: 200 - 12.5 = 187.5, then at least the HUD height so
@@ -198,7 +198,7 @@ namespace UI {
 
             float firstCharacterWidth = UIManager.GetFirstCharacterWidth(title.Text, titleStyle);
 
-            title.FontScale = (float)titleStyle.fontSize / (float)Screen.height;
+            title.FontScale = (float)titleStyle.fontSize / Screen.height;
             
             // Centres the first glyph within a tile's width, plus a small nudge scaled by font
             // size.
@@ -367,7 +367,7 @@ namespace UI {
 
             // Children are read by position, so the add order in BuildAchievementsList decides
             // which object gets which layout below.
-            UIObject icon = achievement[0] as UIObject;
+            UIObject icon = achievement[0];
             
             icon.Left = listLeft + (buttonHeightPercentage * Screen.height/Screen.width);
             icon.Top = 0.0f;
@@ -377,21 +377,21 @@ namespace UI {
             // 2.1 tile widths; e.g. tile 1/12 at 1000x600 gives 0.105 of the width.
             float textMargin = buttonHeightPercentage * 2.1f * Screen.height/Screen.width;
 
-            UIObject name = achievement[1] as UIObject;
-            
-            name.Left = listLeft + textMargin;
-            name.Top = 0.1f * buttonHeightPercentage;
-            name.Width = listWidth - textMargin - listLeft;
-            name.Height = buttonHeightPercentage * 0.3f;
-            name.FontScale = buttonHeightPercentage * 0.4f;
-            
-            UIObject description = achievement[2] as UIObject;
+            UIObject description = achievement[1];
             
             description.Left = listLeft + textMargin;
-            description.Top = 0.3f * buttonHeightPercentage;
+            description.Top = 0.1f * buttonHeightPercentage;
             description.Width = listWidth - textMargin - listLeft;
-            description.Height = buttonHeightPercentage * 0.6f;
-            description.FontScale = buttonHeightPercentage * 0.75f;
+            description.Height = buttonHeightPercentage * 0.3f;
+            description.FontScale = buttonHeightPercentage * 0.4f;
+            
+            UIObject name = achievement[2];
+            
+            name.Left = listLeft + textMargin;
+            name.Top = 0.3f * buttonHeightPercentage;
+            name.Width = listWidth - textMargin - listLeft;
+            name.Height = buttonHeightPercentage * 0.6f;
+            name.FontScale = buttonHeightPercentage * 0.75f;
         }
 	}
 }

@@ -210,24 +210,24 @@ namespace UI
 
             if (isWide)
             {
-                tileHeight = 0.083333336f;
+                tileHeight = 1.0f / 12;
             }
 
             // Left edge of the tile column in pixels, never less than the HUD height. At 1080x1920
             // portrait this is 0.2*1080 - 0.25*0.0625*1920 = 186 px before the HUD minimum; it is
             // then stored as a fraction of width (about 0.172).
-            float hudHeight = 0.2f * Screen.width - 0.25f * tileHeight * Screen.height;
+            float tilesLeft = 0.2f * Screen.width - 0.25f * tileHeight * Screen.height;
 
-            if (hudHeight < UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height)
+            if (tilesLeft < UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height)
             {
-                hudHeight = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height;
+                tilesLeft = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height;
             }
 
-            hudHeight = hudHeight / Screen.width;
+            tilesLeft = tilesLeft / Screen.width;
 
             for (int i = 0; i < tiles.Count; i++)
             {
-                tiles[i].Left = hudHeight;
+                tiles[i].Left = tilesLeft;
                 // Width is converted from a height fraction to a width fraction so the tiles stay
                 // square.
                 tiles[i].Width = tileHeight * Screen.height / Screen.width;
@@ -251,16 +251,16 @@ namespace UI
             tiles[2].Top = tiles[1].Top + tileHeight;
             tiles[3].Top = tiles[2].Top + tileHeight;
 
-            GUIStyle gUIStyle = title.Style;
+            GUIStyle style = title.Style;
             // Title space is 90% of the width minus the tile column's left edge and one tile.
-            float width = Screen.width * 0.9f - hudHeight * Screen.width - tileHeight * Screen.height;
-            gUIStyle.fontSize = UIManager.GetFontSizeForSpace(title.Text, gUIStyle, Mathf.RoundToInt(1.4f * tileHeight * Screen.height), width);
-            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, gUIStyle);
-            title.FontScale = (float)gUIStyle.fontSize / Screen.height;
+            float width = Screen.width * 0.9f - tilesLeft * Screen.width - tileHeight * Screen.height;
+            style.fontSize = UIManager.GetFontSizeForSpace(title.Text, style, Mathf.RoundToInt(1.4f * tileHeight * Screen.height), width);
+            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, style);
+            title.FontScale = (float)style.fontSize / Screen.height;
             // Centres the first letter inside the first tile; the small font-size term nudges it
             // right.
-            title.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.035f) / Screen.width;
-            title.Width = UIManager.GetStringWidth(title.Text, gUIStyle) / Screen.width;
+            title.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.035f) / Screen.width;
+            title.Width = UIManager.GetStringWidth(title.Text, style) / Screen.width;
             title.Height = tileHeight;
 
             if (isWide)
@@ -274,19 +274,19 @@ namespace UI
                 title.Top = 1.5f * tileHeight - title.FontScale * 0.05f;
             }
 
-            float fontTop;
+            float lineTop;
             float desiredHeight;
             float startTop;
 
             if (isWide)
             {
-                fontTop = 2.5f * tileHeight;
+                lineTop = 2.5f * tileHeight;
                 desiredHeight = 7 * tileHeight;
                 startTop = 9.5f * tileHeight;
             }
             else
             {
-                fontTop = 3.5f * tileHeight;
+                lineTop = 3.5f * tileHeight;
                 desiredHeight = 10 * tileHeight;
                 startTop = 13.5f * tileHeight;
             }
@@ -303,26 +303,26 @@ namespace UI
 
             // Leaves a margin of 1% of screen height on each side, converted to a fraction of
             // width.
-            float width2 = 1 - 0.02f * Screen.height / Screen.width;
+            float lineWidth = 1 - 0.02f * Screen.height / Screen.width;
             int size = Mathf.RoundToInt(height * Screen.height);
 
             // The shared font size is the smallest size at which every line fits, so the longest
             // line sets it for all lines.
             for (int i = 0; i < credits.Count; i++)
             {
-                int tester = UIManager.GetFontSizeForSpace(credits[i].Text, credits[i].Style, size, width2 * Screen.width);
-                size = Mathf.Min(tester, size);
+                int fittedSize = UIManager.GetFontSizeForSpace(credits[i].Text, credits[i].Style, size, lineWidth * Screen.width);
+                size = Mathf.Min(fittedSize, size);
             }
 
             for (int i = 0; i < credits.Count; i++)
             {
                 UIObject creditGroup = credits[i];
                 creditGroup.FontScale = (float)size / Screen.height;
-                creditGroup.Left = (1 - width2) * 0.5f;
-                creditGroup.Top = fontTop;
-                creditGroup.Width = width2;
+                creditGroup.Left = (1 - lineWidth) * 0.5f;
+                creditGroup.Top = lineTop;
+                creditGroup.Width = lineWidth;
                 creditGroup.Height = height;
-                fontTop += height;
+                lineTop += height;
             }
 
             logo.Width = tileHeight * 1.9f * Screen.height / Screen.width;

@@ -257,21 +257,21 @@ namespace UI
 
             if (isWide)
             {
-                tileHeight = 0.083333336f;
+                tileHeight = 1.0f / 12;
             }
 
-            float hudHeight = 0.2f * Screen.width - 0.25f * tileHeight * Screen.height;
+            float tilesLeft = 0.2f * Screen.width - 0.25f * tileHeight * Screen.height;
 
-            if (hudHeight < UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height)
+            if (tilesLeft < UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height)
             {
-                hudHeight = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height;
+                tilesLeft = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height;
             }
 
-            hudHeight = hudHeight / Screen.width;
+            tilesLeft = tilesLeft / Screen.width;
 
             for (int i = 0; i < tiles.Count; i++)
             {
-                tiles[i].Left = hudHeight;
+                tiles[i].Left = tilesLeft;
                 tiles[i].Width = tileHeight * Screen.height / Screen.width;
                 tiles[i].Height = tileHeight;
             }
@@ -319,13 +319,13 @@ namespace UI
                 tiles[16].Top = tiles[15].Top + tileHeight;
             }
 
-            GUIStyle gUIStyle = title.Style;
-            float width = Screen.width * 0.9f - hudHeight * Screen.width - tileHeight * Screen.height;
-            gUIStyle.fontSize = UIManager.GetFontSizeForSpace(title.Text, gUIStyle, Mathf.RoundToInt(1.4f * tileHeight * Screen.height), width);
-            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, gUIStyle);
-            title.FontScale = (float)gUIStyle.fontSize / Screen.height;
-            title.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.035f) / Screen.width;
-            title.Width = UIManager.GetStringWidth(title.Text, gUIStyle) / Screen.width;
+            GUIStyle style = title.Style;
+            float width = Screen.width * 0.9f - tilesLeft * Screen.width - tileHeight * Screen.height;
+            style.fontSize = UIManager.GetFontSizeForSpace(title.Text, style, Mathf.RoundToInt(1.4f * tileHeight * Screen.height), width);
+            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, style);
+            title.FontScale = (float)style.fontSize / Screen.height;
+            title.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.035f) / Screen.width;
+            title.Width = UIManager.GetStringWidth(title.Text, style) / Screen.width;
             title.Height = tileHeight;
 
             if (isWide)
@@ -339,91 +339,91 @@ namespace UI
 
             // All four labels share the smallest size that fits, starting from one row height, so
             // the longest label sets the size for all of them.
-            int buttonSize = Mathf.RoundToInt(tileHeight * Screen.height);
+            int buttonFontSize = Mathf.RoundToInt(tileHeight * Screen.height);
 
-            int newSize = UIManager.GetFontSizeForSpace(basicButton.Text, basicButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
-            newSize = UIManager.GetFontSizeForSpace(easyButton.Text, easyButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
-            newSize = UIManager.GetFontSizeForSpace(mediumButton.Text, mediumButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
-            newSize = UIManager.GetFontSizeForSpace(hardButton.Text, hardButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
+            int newSize = UIManager.GetFontSizeForSpace(basicButton.Text, basicButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
+            newSize = UIManager.GetFontSizeForSpace(easyButton.Text, easyButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
+            newSize = UIManager.GetFontSizeForSpace(mediumButton.Text, mediumButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
+            newSize = UIManager.GetFontSizeForSpace(hardButton.Text, hardButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
             
-            basicButton.FontScale = (float)buttonSize / Screen.height;
+            basicButton.FontScale = (float)buttonFontSize / Screen.height;
             easyButton.FontScale = basicButton.FontScale;
             mediumButton.FontScale = basicButton.FontScale;
             hardButton.FontScale = basicButton.FontScale;
 
-            basicExtraButton.Left = hudHeight;
+            basicExtraButton.Left = tilesLeft;
             // Label rows sit 3 rows below the title and are then 2 rows apart, so each lands on a
             // cut tile.
             basicExtraButton.Top = title.Top + 3 * tileHeight;
-            basicExtraButton.Width = 1 - hudHeight;
+            basicExtraButton.Width = 1 - tilesLeft;
             basicExtraButton.Height = tileHeight;
 
-            gUIStyle = basicButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(basicButton.Text, gUIStyle);
+            style = basicButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(basicButton.Text, style);
             // Same first-letter centring as the title, with a smaller nudge factor.
-            basicButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            basicButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             basicButton.Top = title.Top + 3 * tileHeight;
-            basicButton.Width = UIManager.GetStringWidth(basicButton.Text, gUIStyle) / Screen.width;
+            basicButton.Width = UIManager.GetStringWidth(basicButton.Text, style) / Screen.width;
             basicButton.Height = tileHeight;
 
             // The lock sits one tile width to the left of the tile column, beside its row.
-            lockEasy.Left = (hudHeight * Screen.width - tileHeight * Screen.height) / Screen.width;
+            lockEasy.Left = (tilesLeft * Screen.width - tileHeight * Screen.height) / Screen.width;
             lockEasy.Top = basicButton.Top + 2 * tileHeight;
             lockEasy.Width = tileHeight * Screen.height / Screen.width;
             lockEasy.Height = tileHeight;
 
-            easyExtraButton.Left = hudHeight;
+            easyExtraButton.Left = tilesLeft;
             easyExtraButton.Top = basicExtraButton.Top + 2 * tileHeight;
-            easyExtraButton.Width = 1 - hudHeight;
+            easyExtraButton.Width = 1 - tilesLeft;
             easyExtraButton.Height = tileHeight;
 
-            gUIStyle = easyButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(easyButton.Text, gUIStyle);
-            easyButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            style = easyButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(easyButton.Text, style);
+            easyButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             easyButton.Top = basicButton.Top + 2 * tileHeight;
-            easyButton.Width = UIManager.GetStringWidth(easyButton.Text, gUIStyle) / Screen.width;
+            easyButton.Width = UIManager.GetStringWidth(easyButton.Text, style) / Screen.width;
             easyButton.Height = tileHeight;
 
-            lockMedium.Left = (hudHeight * Screen.width - tileHeight * Screen.height) / Screen.width;
+            lockMedium.Left = (tilesLeft * Screen.width - tileHeight * Screen.height) / Screen.width;
             lockMedium.Top = easyButton.Top + 2 * tileHeight;
             lockMedium.Width = tileHeight * Screen.height / Screen.width;
             lockMedium.Height = tileHeight;
 
-            mediumExtraButton.Left = hudHeight;
+            mediumExtraButton.Left = tilesLeft;
             mediumExtraButton.Top = easyExtraButton.Top + 2 * tileHeight;
-            mediumExtraButton.Width = 1 - hudHeight;
+            mediumExtraButton.Width = 1 - tilesLeft;
             mediumExtraButton.Height = tileHeight;
 
-            gUIStyle = mediumButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(mediumButton.Text, gUIStyle);
-            mediumButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            style = mediumButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(mediumButton.Text, style);
+            mediumButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             mediumButton.Top = easyButton.Top + 2 * tileHeight;
-            mediumButton.Width = UIManager.GetStringWidth(mediumButton.Text, gUIStyle) / Screen.width;
+            mediumButton.Width = UIManager.GetStringWidth(mediumButton.Text, style) / Screen.width;
             mediumButton.Height = tileHeight;
 
-            lockHard.Left = (hudHeight * Screen.width - tileHeight * Screen.height) / Screen.width;
+            lockHard.Left = (tilesLeft * Screen.width - tileHeight * Screen.height) / Screen.width;
             lockHard.Top = mediumButton.Top + 2 * tileHeight;
             lockHard.Width = tileHeight * Screen.height / Screen.width;
             lockHard.Height = tileHeight;
 
-            hardExtraButton.Left = hudHeight;
+            hardExtraButton.Left = tilesLeft;
             hardExtraButton.Top = mediumExtraButton.Top + 2 * tileHeight;
-            hardExtraButton.Width = 1 - hudHeight;
+            hardExtraButton.Width = 1 - tilesLeft;
             hardExtraButton.Height = tileHeight;
 
-            gUIStyle = hardButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(hardButton.Text, gUIStyle);
-            hardButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            style = hardButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(hardButton.Text, style);
+            hardButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             hardButton.Top = mediumButton.Top + 2 * tileHeight;
-            hardButton.Width = UIManager.GetStringWidth(hardButton.Text, gUIStyle) / Screen.width;
+            hardButton.Width = UIManager.GetStringWidth(hardButton.Text, style) / Screen.width;
             hardButton.Height = tileHeight;
 
             base.OnResize();

@@ -179,21 +179,21 @@ namespace UI
 
             if (isWide)
             {
-                tileHeight = 0.083333336f;
+                tileHeight = 1.0f / 12;
             }
 
-            float hudHeight = 0.2f * Screen.width - 0.25f * tileHeight * Screen.height;
+            float tilesLeft = 0.2f * Screen.width - 0.25f * tileHeight * Screen.height;
 
-            if (hudHeight < UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height)
+            if (tilesLeft < UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height)
             {
-                hudHeight = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height;
+                tilesLeft = UIManager.GetHUDHeightPercentage(Screen.width, Screen.height) * Screen.height;
             }
 
-            hudHeight = hudHeight / Screen.width;
+            tilesLeft = tilesLeft / Screen.width;
 
             for (int i = 0; i < tiles.Count; i++)
             {
-                tiles[i].Left = hudHeight;
+                tiles[i].Left = tilesLeft;
                 tiles[i].Width = tileHeight * Screen.height / Screen.width;
                 tiles[i].Height = tileHeight;
             }
@@ -241,13 +241,13 @@ namespace UI
                 tiles[16].Top = tiles[15].Top + tileHeight;
             }
 
-            GUIStyle gUIStyle = title.Style;
-            float width = Screen.width * 0.9f - hudHeight * Screen.width - tileHeight * Screen.height;
-            gUIStyle.fontSize = UIManager.GetFontSizeForSpace(title.Text, gUIStyle, Mathf.RoundToInt(1.4f * tileHeight * Screen.height), width);
-            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, gUIStyle);
-            title.FontScale = (float)gUIStyle.fontSize / Screen.height;
-            title.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.035f) / Screen.width;
-            title.Width = UIManager.GetStringWidth(title.Text, gUIStyle) / Screen.width;
+            GUIStyle style = title.Style;
+            float width = Screen.width * 0.9f - tilesLeft * Screen.width - tileHeight * Screen.height;
+            style.fontSize = UIManager.GetFontSizeForSpace(title.Text, style, Mathf.RoundToInt(1.4f * tileHeight * Screen.height), width);
+            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, style);
+            title.FontScale = (float)style.fontSize / Screen.height;
+            title.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.035f) / Screen.width;
+            title.Width = UIManager.GetStringWidth(title.Text, style) / Screen.width;
             title.Height = tileHeight;
 
             if (isWide)
@@ -261,59 +261,59 @@ namespace UI
 
             // All three labels share the smallest size that fits, starting from one row height,
             // so the longest label sets the size for all of them.
-            int buttonSize = Mathf.RoundToInt(tileHeight * Screen.height);
+            int buttonFontSize = Mathf.RoundToInt(tileHeight * Screen.height);
 
-            int newSize = UIManager.GetFontSizeForSpace(playButton.Text, playButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
-            newSize = UIManager.GetFontSizeForSpace(achievementsButton.Text, achievementsButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
-            newSize = UIManager.GetFontSizeForSpace(optionsButton.Text, optionsButton.Style, buttonSize, width);
-            buttonSize = Mathf.Min(newSize, buttonSize);
+            int newSize = UIManager.GetFontSizeForSpace(playButton.Text, playButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
+            newSize = UIManager.GetFontSizeForSpace(achievementsButton.Text, achievementsButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
+            newSize = UIManager.GetFontSizeForSpace(optionsButton.Text, optionsButton.Style, buttonFontSize, width);
+            buttonFontSize = Mathf.Min(newSize, buttonFontSize);
 
-            playButton.FontScale = (float)buttonSize / Screen.height;
+            playButton.FontScale = (float)buttonFontSize / Screen.height;
             achievementsButton.FontScale = playButton.FontScale;
             optionsButton.FontScale = playButton.FontScale;
 
-            playExtraButton.Left = hudHeight;
+            playExtraButton.Left = tilesLeft;
             // Label rows sit 3 rows below the title and are then 2 rows apart, so each lands on a
             // cut tile.
             playExtraButton.Top = title.Top + 3 * tileHeight;
-            playExtraButton.Width = 1 - hudHeight;
+            playExtraButton.Width = 1 - tilesLeft;
             playExtraButton.Height = tileHeight;
 
-            gUIStyle = playButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(playButton.Text, gUIStyle);
+            style = playButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(playButton.Text, style);
             // Same first-letter centring as the title, with a smaller nudge factor.
-            playButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            playButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             playButton.Top = title.Top + 3 * tileHeight;
-            playButton.Width = UIManager.GetStringWidth(playButton.Text, gUIStyle) / Screen.width;
+            playButton.Width = UIManager.GetStringWidth(playButton.Text, style) / Screen.width;
             playButton.Height = tileHeight;
 
-            achievementsExtraButton.Left = hudHeight;
+            achievementsExtraButton.Left = tilesLeft;
             achievementsExtraButton.Top = playExtraButton.Top + 2 * tileHeight;
-            achievementsExtraButton.Width = 1 - hudHeight;
+            achievementsExtraButton.Width = 1 - tilesLeft;
             achievementsExtraButton.Height = tileHeight;
 
-            gUIStyle = achievementsButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(achievementsButton.Text, gUIStyle);
-            achievementsButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            style = achievementsButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(achievementsButton.Text, style);
+            achievementsButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             achievementsButton.Top = playButton.Top + 2 * tileHeight;
-            achievementsButton.Width = UIManager.GetStringWidth(achievementsButton.Text, gUIStyle) / Screen.width;
+            achievementsButton.Width = UIManager.GetStringWidth(achievementsButton.Text, style) / Screen.width;
             achievementsButton.Height = tileHeight;
 
-            optionsExtraButton.Left = hudHeight;
+            optionsExtraButton.Left = tilesLeft;
             optionsExtraButton.Top = achievementsExtraButton.Top + 2 * tileHeight;
-            optionsExtraButton.Width = 1 - hudHeight;
+            optionsExtraButton.Width = 1 - tilesLeft;
             optionsExtraButton.Height = tileHeight;
 
-            gUIStyle = optionsButton.Style;
-            gUIStyle.fontSize = buttonSize;
-            firstCharWidth = UIManager.GetFirstCharacterWidth(optionsButton.Text, gUIStyle);
-            optionsButton.Left = (hudHeight * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + gUIStyle.fontSize * 0.025f) / Screen.width;
+            style = optionsButton.Style;
+            style.fontSize = buttonFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(optionsButton.Text, style);
+            optionsButton.Left = (tilesLeft * Screen.width + 0.5f * (tileHeight * Screen.height - firstCharWidth) + style.fontSize * 0.025f) / Screen.width;
             optionsButton.Top = achievementsButton.Top + 2 * tileHeight;
-            optionsButton.Width = UIManager.GetStringWidth(optionsButton.Text, gUIStyle) / Screen.width;
+            optionsButton.Width = UIManager.GetStringWidth(optionsButton.Text, style) / Screen.width;
             optionsButton.Height = tileHeight;
 
             base.OnResize();

@@ -40,9 +40,9 @@ namespace UI {
         public OptionsScreen(UIManager uiManager)
             : base(uiManager)
         {
-            UIObject tile = new UIObject();
-            tile.Alpha = uiManager.tileFadedAlpha;
-            tile.Style = uiManager.tileFadedStyle;
+            UIObject fadedTile = new UIObject();
+            fadedTile.Alpha = uiManager.tileFadedAlpha;
+            fadedTile.Style = uiManager.tileFadedStyle;
 
             UIObject borderCut = new UIObject();
             borderCut.Style = uiManager.tileBorderCutStyle;
@@ -85,17 +85,17 @@ namespace UI {
                 OnMusic(false);
             };
 
-            tiles.Add(tile);
-            tiles.Add(tile.Clone());
+            tiles.Add(fadedTile);
+            tiles.Add(fadedTile.Clone());
             tiles.Add(borderCut);
-            tiles.Add(tile.Clone());
-            tiles.Add(tile.Clone());
+            tiles.Add(fadedTile.Clone());
+            tiles.Add(fadedTile.Clone());
             // Indices 5 to 7 hold the quick erase, hints and sound boxes; index 8 is a plain tile
             // because the tile sound box sits outside this list with its own offset.
             tiles.Add(backtraceCheckBox);
             tiles.Add(hintsCheckBox);
             tiles.Add(soundCheckBox);
-            tiles.Add(tile.Clone());
+            tiles.Add(fadedTile.Clone());
             tiles.Add(musicCheckBox);
 
             // Left null off PC; every later use of fullscreenCheckBox or fullscreenButton is
@@ -115,21 +115,21 @@ namespace UI {
             {
                 // A plain tile keeps the list at seventeen entries so the index layout in OnResize
                 // stays the same on every platform.
-                tiles.Add(tile.Clone());
+                tiles.Add(fadedTile.Clone());
             }
 
             tiles.Add(neutralCut);
-            tiles.Add(tile.Clone());
-            tiles.Add(tile.Clone());
-            tiles.Add(tile.Clone());
-            tiles.Add(tile.Clone());
-            tiles.Add(tile.Clone());
+            tiles.Add(fadedTile.Clone());
+            tiles.Add(fadedTile.Clone());
+            tiles.Add(fadedTile.Clone());
+            tiles.Add(fadedTile.Clone());
+            tiles.Add(fadedTile.Clone());
 
             // Tiles are added before the title and buttons, so they are drawn first and the labels
             // appear on top.
-            foreach (UIObject tile2 in tiles)
+            foreach (UIObject tile in tiles)
             {
-                this.AddUIObject(tile2);
+                this.AddUIObject(tile);
             }
 
             title = new UIObject();
@@ -367,11 +367,11 @@ namespace UI {
             // Room for text between the tile column and 90% of the screen width.
             float maximumWidth = UnityEngine.Screen.width * 0.9f - (tilesLeft * UnityEngine.Screen.width) - (cellWidthRelH * UnityEngine.Screen.height);
             titleStyle.fontSize = UIManager.GetFontSizeForSpace(title.Text, titleStyle, Mathf.RoundToInt(1.4f * cellWidthRelH * UnityEngine.Screen.height), maximumWidth);
-            float titleDesiredWidth = UIManager.GetFirstCharacterWidth(title.Text, titleStyle);
+            float firstCharWidth = UIManager.GetFirstCharacterWidth(title.Text, titleStyle);
             title.FontScale = titleStyle.fontSize / (float)UnityEngine.Screen.height;
             // Centres the first letter of the title within the tile cell, plus a small nudge
             // scaled to the font size, so the first letter sits on a tile.
-            title.Left = (tilesLeft * UnityEngine.Screen.width + 0.5f * (cellWidthRelH * UnityEngine.Screen.height - titleDesiredWidth) + titleStyle.fontSize * 0.035f) / UnityEngine.Screen.width;
+            title.Left = (tilesLeft * UnityEngine.Screen.width + 0.5f * (cellWidthRelH * UnityEngine.Screen.height - firstCharWidth) + titleStyle.fontSize * 0.035f) / UnityEngine.Screen.width;
             title.Width = UIManager.GetStringWidth(title.Text, titleStyle) / UnityEngine.Screen.width;
             title.Height = cellWidthRelH;
             if (isLandscape)
@@ -388,28 +388,28 @@ namespace UI {
             // Labels start 1.25 cells right of the tile column, leaving a quarter-cell gap after
             // the box.
             float desiredButtonWidth = UnityEngine.Screen.width * 0.9f - (tilesLeft * UnityEngine.Screen.width) - (1.25f * cellWidthRelH * UnityEngine.Screen.height);
-            int desiredButtonHeight = Mathf.RoundToInt(cellWidthRelH * UnityEngine.Screen.height);
-            int desiredFontSize = UIManager.GetFontSizeForSpace(backtraceButton.Text, backtraceButton.Style, desiredButtonHeight, desiredButtonWidth);
-            desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
-            desiredFontSize = UIManager.GetFontSizeForSpace(hintsButton.Text, hintsButton.Style, desiredButtonHeight, desiredButtonWidth);
-            // Each step shrinks the shared height to the largest font that fits every label
+            int labelFontSize = Mathf.RoundToInt(cellWidthRelH * UnityEngine.Screen.height);
+            int desiredFontSize = UIManager.GetFontSizeForSpace(backtraceButton.Text, backtraceButton.Style, labelFontSize, desiredButtonWidth);
+            labelFontSize = Mathf.Min(desiredFontSize, labelFontSize);
+            desiredFontSize = UIManager.GetFontSizeForSpace(hintsButton.Text, hintsButton.Style, labelFontSize, desiredButtonWidth);
+            // Each step shrinks the shared font size to the largest one that fits every label
             // checked so far, so all option labels end up the same size.
-            desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
-            desiredFontSize = UIManager.GetFontSizeForSpace(soundButton.Text, soundButton.Style, desiredButtonHeight, desiredButtonWidth);
-            desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
-            desiredFontSize = UIManager.GetFontSizeForSpace(musicButton.Text, musicButton.Style, desiredButtonHeight, desiredButtonWidth);
-            desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
+            labelFontSize = Mathf.Min(desiredFontSize, labelFontSize);
+            desiredFontSize = UIManager.GetFontSizeForSpace(soundButton.Text, soundButton.Style, labelFontSize, desiredButtonWidth);
+            labelFontSize = Mathf.Min(desiredFontSize, labelFontSize);
+            desiredFontSize = UIManager.GetFontSizeForSpace(musicButton.Text, musicButton.Style, labelFontSize, desiredButtonWidth);
+            labelFontSize = Mathf.Min(desiredFontSize, labelFontSize);
             if (GameManager.isPlatformPC())
             {
-                desiredFontSize = UIManager.GetFontSizeForSpace(fullscreenButton.Text, fullscreenButton.Style, desiredButtonHeight, desiredButtonWidth);
-                desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
+                desiredFontSize = UIManager.GetFontSizeForSpace(fullscreenButton.Text, fullscreenButton.Style, labelFontSize, desiredButtonWidth);
+                labelFontSize = Mathf.Min(desiredFontSize, labelFontSize);
             }
             // Credits is measured against a full-cell-wide area because its first letter is
             // centred on a tile instead of starting after one.
-            desiredFontSize = UIManager.GetFontSizeForSpace(creditsButton.Text, creditsButton.Style, desiredButtonHeight, UnityEngine.Screen.width * 0.9f - (tilesLeft * UnityEngine.Screen.width) - (cellWidthRelH * UnityEngine.Screen.height));
-            desiredButtonHeight = Mathf.Min(desiredFontSize, desiredButtonHeight);
+            desiredFontSize = UIManager.GetFontSizeForSpace(creditsButton.Text, creditsButton.Style, labelFontSize, UnityEngine.Screen.width * 0.9f - (tilesLeft * UnityEngine.Screen.width) - (cellWidthRelH * UnityEngine.Screen.height));
+            labelFontSize = Mathf.Min(desiredFontSize, labelFontSize);
 
-            backtraceButton.FontScale = desiredButtonHeight / (float)UnityEngine.Screen.height;
+            backtraceButton.FontScale = labelFontSize / (float)UnityEngine.Screen.height;
             hintsButton.FontScale = backtraceButton.FontScale;
             soundButton.FontScale = backtraceButton.FontScale;
             musicButton.FontScale = backtraceButton.FontScale;
@@ -468,9 +468,9 @@ namespace UI {
 
             // Reuses titleStyle as a scratch variable; the credits style is now the one being set.
             titleStyle = creditsButton.Style;
-            titleStyle.fontSize = desiredButtonHeight;
-            titleDesiredWidth = UIManager.GetFirstCharacterWidth(creditsButton.Text, titleStyle);
-            creditsButton.Left = (tilesLeft * UnityEngine.Screen.width + 0.5f * (cellWidthRelH * UnityEngine.Screen.height - titleDesiredWidth) + titleStyle.fontSize * 0.025f) / UnityEngine.Screen.width;
+            titleStyle.fontSize = labelFontSize;
+            firstCharWidth = UIManager.GetFirstCharacterWidth(creditsButton.Text, titleStyle);
+            creditsButton.Left = (tilesLeft * UnityEngine.Screen.width + 0.5f * (cellWidthRelH * UnityEngine.Screen.height - firstCharWidth) + titleStyle.fontSize * 0.025f) / UnityEngine.Screen.width;
             creditsButton.Top = backtraceButton.Top + 6 * cellWidthRelH;
             creditsButton.Width = UIManager.GetStringWidth(creditsButton.Text, titleStyle) / UnityEngine.Screen.width;
             creditsButton.Height = cellWidthRelH;
