@@ -244,7 +244,7 @@ public class GameManager : MonoBehaviour
 		if (nextWasLocked && GetRequiredLevelsToUnlock(nextDifficulty) == 0)
 			uiManager.NotifyDifficultyAvailable(nextDifficulty);
 		AchievementsManager.UnlockAchievements(this, uiManager);
-		uiManager.NofityGameWon();
+		uiManager.NotifyGameWon();
 	}
 
 	//----- Monobehaviour Methods -----

@@ -184,7 +184,7 @@ namespace UI
 		/// Only sets a flag; the win fade starts in Update once no screen or level transition is
 		/// running, so it never overlaps one.
 		/// </summary>
-		public void NofityGameWon ()
+		public void NotifyGameWon ()
 		{
 			requestShowGameWon = true;
 		}
@@ -348,9 +348,9 @@ namespace UI
 				// alpha is sin(π/4) ≈ 0.71.
 				float percentage = (Time.time - transitionStartTimeS) / transitionTimeS;
 				if (percentage < 1) {
-					float r = Mathf.Sin (percentage * Mathf.PI / 2);
-					detailsText.Alpha = r;
-					nameText.Alpha = r;
+					float alpha = Mathf.Sin (percentage * Mathf.PI / 2);
+					detailsText.Alpha = alpha;
+					nameText.Alpha = alpha;
 				} else {
 					detailsText.Alpha = 1;
 					nameText.Alpha = 1;
@@ -377,9 +377,9 @@ namespace UI
 				percentage = (Time.time - transitionStartTimeS) / transitionTimeS;
 				if (percentage < 1) {
 					// Cosine easing mirrors the fade-in, reaching 0 at percentage 1.
-					float q = Mathf.Cos (percentage * Mathf.PI / 2);
-					detailsText.Alpha = q;
-					nameText.Alpha = q;
+					float alpha = Mathf.Cos (percentage * Mathf.PI / 2);
+					detailsText.Alpha = alpha;
+					nameText.Alpha = alpha;
 				} else {
 					detailsText.Alpha = 0;
 					nameText.Alpha = 0;
@@ -429,7 +429,7 @@ namespace UI
 			// with HUD height 0.1 on a 1000x500 screen, Left is 0.05 and Width is 0.04, which is
 			// 40 pixels on each side.
 			resetButton.Left = UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) * Screen.height / Screen.width;
-			resetButton.Top = 0.01f;
+			resetButton.Top = UIManager.HUD_PADDING_SCREEN_PERCENTAGE;
 			resetButton.Width = (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * Screen.height / Screen.width;
 			resetButton.Height = UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f;
 
@@ -441,14 +441,14 @@ namespace UI
 			// The text starts two HUD-heights in, after the button slot, and its width leaves a
 			// 0.01 right margin.
 			detailsText.Left = 2 * UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) * Screen.height / Screen.width;
-			detailsText.Top = 0.01f + (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.1f;
-			detailsText.Width = 1 - (2 * UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) + 0.01f) * Screen.height / Screen.width;
+			detailsText.Top = UIManager.HUD_PADDING_SCREEN_PERCENTAGE + (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.1f;
+			detailsText.Width = 1 - (2 * UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) + UIManager.HUD_PADDING_SCREEN_PERCENTAGE) * Screen.height / Screen.width;
 			detailsText.Height = (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.3f;
 			detailsText.FontScale = (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.4f;
 
 			nameText.Left = 2 * UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) * Screen.height / Screen.width;
-			nameText.Top = 0.01f + (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.3f;
-			nameText.Width = 1 - (2 * UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) + 0.01f) * Screen.height / Screen.width;
+			nameText.Top = UIManager.HUD_PADDING_SCREEN_PERCENTAGE + (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.3f;
+			nameText.Width = 1 - (2 * UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) + UIManager.HUD_PADDING_SCREEN_PERCENTAGE) * Screen.height / Screen.width;
 			nameText.Height = (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.6f;
 			nameText.FontScale = (UIManager.GetHUDHeightPercentage (Screen.width, Screen.height) - 0.02f) * 0.75f;
 

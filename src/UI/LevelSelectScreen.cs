@@ -14,11 +14,11 @@ namespace UI
 		
 		// Settings
 		
-		private const string LEVEL_DETAILS_FORMAT = "{0}-{1:00}";
 		/// <summary>
 		/// The level order is padded to two digits after the difficulty text and a dash, so order 3
 		/// shows as "-03".
 		/// </summary>
+		private const string LEVEL_DETAILS_FORMAT = "{0}-{1:00}";
 		private const string LEVEL_LOCKED_FORMAT = "+{0} Locked";
 		private const string LEVEL_UNLOCKED_DETAILS_FORMAT = "Solve {0} to unlock {1}";
 
@@ -265,7 +265,7 @@ namespace UI
 			// The row height is 1/16 of the screen height in portrait and 1/12 in landscape.
 			float buttonHeightPercentage = 0.0625f;
 			
-			if(orientationLandscape) buttonHeightPercentage = 0.083333336f;
+			if(orientationLandscape) buttonHeightPercentage = 1.0f / 12;
 				
 			// Work in pixels here, and divide by the width afterwards. For example, at 1000x800
 			// landscape: 200 - 800 * 0.0833 * 0.25 ≈ 183 px, which becomes about 0.183.
@@ -313,7 +313,7 @@ namespace UI
 			titleStyle.fontSize = UIManager.GetFontSizeForSpace(title.Text, titleStyle, Mathf.RoundToInt(buttonHeightPercentage * UnityEngine.Screen.height * 1.4f), maxTitleWidth); 
 			
 			float firstCharacterWidth = UIManager.GetFirstCharacterWidth(title.Text, titleStyle);
-			title.FontScale = (float) titleStyle.fontSize / (float) UnityEngine.Screen.height;
+			title.FontScale = (float) titleStyle.fontSize / UnityEngine.Screen.height;
 			
 			title.Left = (leftBorderPercentage * UnityEngine.Screen.width + buttonHeightPercentage * 0.5f * UnityEngine.Screen.height - firstCharacterWidth * 0.5f + titleStyle.fontSize * 0.035f) / UnityEngine.Screen.width;
 			title.Width = UIManager.GetStringWidth(title.Text, titleStyle) / UnityEngine.Screen.width;
@@ -368,7 +368,7 @@ namespace UI
 			unlockMessageRuleMid.Left = unlockMessageRuleLeft.Width;
 			// The middle piece keeps a 32:1 width-to-height ratio but never runs past the right
 			// edge.
-			unlockMessageRuleMid.Width = Mathf.Min(unlockMessageRule.Height * UnityEngine.Screen.height * (float) 1024 / 32 / UnityEngine.Screen.width, 1f - unlockMessageRule.Left - unlockMessageRuleLeft.Width);
+			unlockMessageRuleMid.Width = Mathf.Min(unlockMessageRule.Height * UnityEngine.Screen.height * 1024 / 32 / UnityEngine.Screen.width, 1f - unlockMessageRule.Left - unlockMessageRuleLeft.Width);
 			unlockMessageRuleMid.Height = unlockMessageRule.Height;
 			
 			// 24/32 of the cap width is used as the indent of the text inside the container.
@@ -522,10 +522,10 @@ namespace UI
 						thumbnail.Texture2D = level.Thumbnail;
 						uiContainer.AddUIObject(thumbnail);
 						
-						UIObject difficultyIndicator = new UIObject();
-						difficultyIndicator.Style = level.GameWon ? uiManager.levelSolvedStyle : uiManager.levelUnsolvedStyle;
-						difficultyIndicator.Alpha = 0.6f;
-						uiContainer.AddUIObject(difficultyIndicator);
+						UIObject solvedIndicator = new UIObject();
+						solvedIndicator.Style = level.GameWon ? uiManager.levelSolvedStyle : uiManager.levelUnsolvedStyle;
+						solvedIndicator.Alpha = 0.6f;
+						uiContainer.AddUIObject(solvedIndicator);
 						
 						UIObject levelDetailsLabel = new UIObject();
 						levelDetailsLabel.Style = uiManager.labelStyle;
@@ -606,25 +606,25 @@ namespace UI
 				
 				float thumbnailWidthEdge = buttonHeightPercentage * 2.1f * UnityEngine.Screen.height / UnityEngine.Screen.width;
 				
-				UIObject difficultyIndicator = level[2];
-				difficultyIndicator.Left = listLeft + thumbnailWidthEdge;
-				difficultyIndicator.Top = buttonHeightPercentage * 0.125f;
-				difficultyIndicator.Height = buttonHeightPercentage * 0.3f;
-				difficultyIndicator.Width = difficultyIndicator.Height * UnityEngine.Screen.height / UnityEngine.Screen.width;
+				UIObject solvedIndicator = level[2];
+				solvedIndicator.Left = listLeft + thumbnailWidthEdge;
+				solvedIndicator.Top = buttonHeightPercentage * 0.125f;
+				solvedIndicator.Height = buttonHeightPercentage * 0.3f;
+				solvedIndicator.Width = solvedIndicator.Height * UnityEngine.Screen.height / UnityEngine.Screen.width;
 				
-				UIObject levelNameLabel = level[3];
-				levelNameLabel.Left = listLeft + thumbnailWidthEdge + difficultyIndicator.Width + buttonHeightPercentage * 0.1f * UnityEngine.Screen.height / UnityEngine.Screen.width;
-				levelNameLabel.Top = 0.1f * buttonHeightPercentage;
-				levelNameLabel.Width = listWidth - thumbnailWidthEdge - listLeft - difficultyIndicator.Width - buttonHeightPercentage * 0.1f;
-				levelNameLabel.Height = buttonHeightPercentage * 0.3f;
-				levelNameLabel.FontScale = buttonHeightPercentage * 0.4f;
+				UIObject levelDetailsLabel = level[3];
+				levelDetailsLabel.Left = listLeft + thumbnailWidthEdge + solvedIndicator.Width + buttonHeightPercentage * 0.1f * UnityEngine.Screen.height / UnityEngine.Screen.width;
+				levelDetailsLabel.Top = 0.1f * buttonHeightPercentage;
+				levelDetailsLabel.Width = listWidth - thumbnailWidthEdge - listLeft - solvedIndicator.Width - buttonHeightPercentage * 0.1f;
+				levelDetailsLabel.Height = buttonHeightPercentage * 0.3f;
+				levelDetailsLabel.FontScale = buttonHeightPercentage * 0.4f;
 
-				UIObject levelDetailsLabel = level[4];
-				levelDetailsLabel.Left = listLeft + thumbnailWidthEdge;
-				levelDetailsLabel.Top = 0.3f * buttonHeightPercentage;
-				levelDetailsLabel.Width = listWidth - thumbnailWidthEdge - listLeft;
-				levelDetailsLabel.Height = buttonHeightPercentage * 0.6f;
-				levelDetailsLabel.FontScale = buttonHeightPercentage * 0.75f;
+				UIObject levelNameLabel = level[4];
+				levelNameLabel.Left = listLeft + thumbnailWidthEdge;
+				levelNameLabel.Top = 0.3f * buttonHeightPercentage;
+				levelNameLabel.Width = listWidth - thumbnailWidthEdge - listLeft;
+				levelNameLabel.Height = buttonHeightPercentage * 0.6f;
+				levelNameLabel.FontScale = buttonHeightPercentage * 0.75f;
 
 				UIObject levelInfoButton = level[5];
 				levelInfoButton.Left = listLeft + buttonHeightPercentage * UnityEngine.Screen.height / UnityEngine.Screen.width;

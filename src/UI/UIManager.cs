@@ -318,9 +318,9 @@ namespace UI
             winScreen.NotifyDifficultyAvailable(difficulty);
         }
 
-        public void NofityGameWon()
+        public void NotifyGameWon()
         {
-            hudScreen.NofityGameWon();
+            hudScreen.NotifyGameWon();
         }
 
         public void AddAchievementToPopupQueue(AchievementsManager.Achievement achievement)

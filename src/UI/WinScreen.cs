@@ -23,7 +23,7 @@ namespace UI
             Back
         } //TransitionGoal
 
-        const string DIFFICULTY_AVAILALBE_FORMAT = "{0} Difficulty";
+        const string DIFFICULTY_AVAILABLE_FORMAT = "{0} Difficulty";
         /// <summary>
         /// {1:00} pads the level order to two digits, so order 3 prints as "03".
         /// </summary>
@@ -66,29 +66,29 @@ namespace UI
             solvedLine = new UIContainer();
             AddUIObject(solvedLine);
 
-            UIObject border1 = new UIObject();
-            border1.Style = uiManager.backgroundStripeBorderLeftStyle;
-            solvedLine.AddUIObject(border1);
+            UIObject leftBorder = new UIObject();
+            leftBorder.Style = uiManager.backgroundStripeBorderLeftStyle;
+            solvedLine.AddUIObject(leftBorder);
 
-            UIObject border2 = new UIObject();
-            border2.Style = uiManager.backgroundStripeBorderRightStyle;
-            solvedLine.AddUIObject(border2);
+            UIObject rightBorder = new UIObject();
+            rightBorder.Style = uiManager.backgroundStripeBorderRightStyle;
+            solvedLine.AddUIObject(rightBorder);
 
             UIObject stripe = new UIObject();
             stripe.Style = uiManager.backgroundStripeStyle;
             solvedLine.AddUIObject(stripe);
 
-            UIObject solvedName = new UIObject();
-            solvedName.Style = uiManager.centerLabelStyle;
-            solvedName.Text = "SOLVED!";
-            solvedLine.AddUIObject(solvedName);
+            UIObject solvedText = new UIObject();
+            solvedText.Style = uiManager.centerLabelStyle;
+            solvedText.Text = "SOLVED!";
+            solvedLine.AddUIObject(solvedText);
 
             difficultyUnlockedLine = new UIContainer();
             difficultyUnlockedLine.Visible = false;
             AddUIObject(difficultyUnlockedLine);
 
-            difficultyUnlockedLine.AddUIObject(border1.Clone());
-            difficultyUnlockedLine.AddUIObject(border2.Clone());
+            difficultyUnlockedLine.AddUIObject(leftBorder.Clone());
+            difficultyUnlockedLine.AddUIObject(rightBorder.Clone());
             difficultyUnlockedLine.AddUIObject(stripe.Clone());
 
             difficultyPlayButton = new UIButton();
@@ -114,8 +114,8 @@ namespace UI
             nextLevelLine.Visible = false;
             AddUIObject(nextLevelLine);
 
-            nextLevelLine.AddUIObject(border1.Clone());
-            nextLevelLine.AddUIObject(border2.Clone());
+            nextLevelLine.AddUIObject(leftBorder.Clone());
+            nextLevelLine.AddUIObject(rightBorder.Clone());
             nextLevelLine.AddUIObject(stripe.Clone());
 
             nextPlayButton = difficultyPlayButton.Clone();
@@ -240,7 +240,7 @@ namespace UI
                     difficultyUnlockedLine.Visible = displayDifficultyAvailable;
 
                     inUseDifficulty = availableDifficulty;
-                    difficultyText.Text = string.Format(DIFFICULTY_AVAILALBE_FORMAT, UIManager.GetLevelDifficultyText(availableDifficulty));
+                    difficultyText.Text = string.Format(DIFFICULTY_AVAILABLE_FORMAT, UIManager.GetLevelDifficultyText(availableDifficulty));
 
                     nextLevelLine.Visible = displayNextLevel;
                     // The next-level line moves down to make room when the unlock line is shown.
@@ -284,17 +284,17 @@ namespace UI
                 {
                     if (TransitionPercentageRaw < 0.333f)
                     {
-                        float IN_TIME_SCALE = Mathf.Sin(3f * TransitionPercentageRaw * Mathf.PI * 0.5f);
+                        float easedProgress = Mathf.Sin(3f * TransitionPercentageRaw * Mathf.PI * 0.5f);
 
-                        solvedLine.TransitionOffsetY = -0.4f * Screen.height * (1f - IN_TIME_SCALE);
+                        solvedLine.TransitionOffsetY = -0.4f * Screen.height * (1f - easedProgress);
                     } //if
                     else if (TransitionPercentageRaw < 0.667f)
                     {
-                        float IN_TIME_SCALE = Mathf.Sin(3f * (TransitionPercentageRaw - 0.333f) * Mathf.PI * 0.5f);
+                        float easedProgress = Mathf.Sin(3f * (TransitionPercentageRaw - 0.333f) * Mathf.PI * 0.5f);
 
                         solvedLine.TransitionOffsetY = 0f;
-                        difficultyUnlockedLine.TransitionOffsetY = 0.55f * Screen.height * (1f - IN_TIME_SCALE);
-                        nextLevelLine.TransitionOffsetY = 0.55f * Screen.height * (1f - IN_TIME_SCALE);
+                        difficultyUnlockedLine.TransitionOffsetY = 0.55f * Screen.height * (1f - easedProgress);
+                        nextLevelLine.TransitionOffsetY = 0.55f * Screen.height * (1f - easedProgress);
                     } //else if
                     else
                         wait = true;
@@ -305,24 +305,24 @@ namespace UI
                     {
                         // Quarter phases: sin(2 * pi * p) goes from 0 to 1 as p goes from 0 to
                         // 0.25.
-                        float IN_TIME_SCALE = Mathf.Sin(2f * TransitionPercentageRaw * Mathf.PI);
+                        float easedProgress = Mathf.Sin(2f * TransitionPercentageRaw * Mathf.PI);
 
-                        solvedLine.TransitionOffsetY = -0.4f * Screen.height * (1f - IN_TIME_SCALE);
+                        solvedLine.TransitionOffsetY = -0.4f * Screen.height * (1f - easedProgress);
                     } //if
                     else if (TransitionPercentageRaw < 0.5f)
                     {
-                        float IN_TIME_SCALE = Mathf.Sin(2f * (TransitionPercentageRaw - 0.25f) * Mathf.PI);
+                        float easedProgress = Mathf.Sin(2f * (TransitionPercentageRaw - 0.25f) * Mathf.PI);
 
                         solvedLine.TransitionOffsetY = 0f;
-                        difficultyUnlockedLine.TransitionOffsetY = 0.55f * Screen.height * (1f - IN_TIME_SCALE);
+                        difficultyUnlockedLine.TransitionOffsetY = 0.55f * Screen.height * (1f - easedProgress);
                     } //else if
                     else if (TransitionPercentageRaw < 0.75f)
                     {
-                        float IN_TIME_SCALE = Mathf.Sin(2f * (TransitionPercentageRaw - 0.5f) * Mathf.PI);
+                        float easedProgress = Mathf.Sin(2f * (TransitionPercentageRaw - 0.5f) * Mathf.PI);
 
                         solvedLine.TransitionOffsetY = 0f;
                         difficultyUnlockedLine.TransitionOffsetY = 0f;
-                        nextLevelLine.TransitionOffsetY = 0.55f * Screen.height * (1f - IN_TIME_SCALE);
+                        nextLevelLine.TransitionOffsetY = 0.55f * Screen.height * (1f - easedProgress);
                     } //else if
                     else
                         wait = true;
@@ -361,9 +361,9 @@ namespace UI
         {
             bool widescreen = Screen.width > Screen.height;
 
-            float DIFFICULTY_PERCENTAGE;
-            float NEXT_PERCENTAGE;
-            float BUTTON_PERCENTAGE;
+            float difficultyPercentage;
+            float nextPercentage;
+            float buttonPercentage;
 
             UIObject solvedLeft = solvedLine[0];
             UIObject solvedRight = solvedLine[1];
@@ -399,8 +399,8 @@ namespace UI
 
             if (widescreen)
             {
-                DIFFICULTY_PERCENTAGE = 0.6f;
-                BUTTON_PERCENTAGE = 0.8f;
+                difficultyPercentage = 0.6f;
+                buttonPercentage = 0.8f;
 
                 solvedSpacer.Left = 0.225f;
                 solvedSpacer.Width = 0.55f;
@@ -422,8 +422,8 @@ namespace UI
             } //if
             else
             {
-                DIFFICULTY_PERCENTAGE = 0.75f;
-                BUTTON_PERCENTAGE = 0.875f;
+                difficultyPercentage = 0.75f;
+                buttonPercentage = 0.875f;
 
                 solvedSpacer.Left = 0.15f;
                 solvedSpacer.Width = 0.7f;
@@ -459,7 +459,7 @@ namespace UI
             difficultyRight.Height = difficultyUnlockedLine.Height;
             difficultyMain.Height = difficultyUnlockedLine.Height;
 
-            difficultyMain.Width = DIFFICULTY_PERCENTAGE - 0.05f;
+            difficultyMain.Width = difficultyPercentage - 0.05f;
             difficultyLeft.Width = difficultyLeft.Height * Screen.height * (widescreen ? 2 : 1) / Screen.width;
             difficultyRight.Width = difficultyRight.Height * Screen.height * (widescreen ? 2 : 1) / Screen.width;
 
@@ -487,17 +487,16 @@ namespace UI
             nextRight.Style =
                 widescreen ? uiManager.backgroundStripeBorderRightStyle : uiManager.backgroundStripeBorderRightPortraitStyle;
 
-            float h = (widescreen ? 0.1f : 0.075f);
             nextLevelLine.Left = 0f;
             nextLevelLine.Width = 1f;
-            nextLevelLine.Height = h;
+            nextLevelLine.Height = widescreen ? 0.1f : 0.075f;
 
             nextLeft.Height = nextLevelLine.Height;
             nextRight.Height = nextLevelLine.Height;
             nextMain.Height = nextLevelLine.Height;
 
-            NEXT_PERCENTAGE = widescreen ? 0.6f : 0.75f;
-            nextMain.Width = NEXT_PERCENTAGE - 0.05f;
+            nextPercentage = widescreen ? 0.6f : 0.75f;
+            nextMain.Width = nextPercentage - 0.05f;
             nextLeft.Width = nextLeft.Height * Screen.height * (widescreen ? 2 : 1) / Screen.width;
             nextRight.Width = nextRight.Height * Screen.height * (widescreen ? 2 : 1) / Screen.width;
 
@@ -529,7 +528,7 @@ namespace UI
             difficultyAvailableStyle.fontSize = UIManager.GetFontSizeForSpace(difficultyAvailableObject.Text,
                                                                               difficultyAvailableStyle,
                                                                               Mathf.RoundToInt(difficultyUnlockedLine.Height * 0.4f * Screen.height),
-                                                                              Screen.width * DIFFICULTY_PERCENTAGE - difficultyPlayButton.Width * Screen.width - 0.01f * Screen.height);
+                                                                              Screen.width * difficultyPercentage - difficultyPlayButton.Width * Screen.width - 0.01f * Screen.height);
             // Font size is kept relative to screen height so it scales on resize.
             difficultyAvailableObject.FontScale = (float)difficultyAvailableStyle.fontSize / Screen.height;
             float difficultyAvailableWidth = UIManager.GetStringWidth(difficultyAvailableObject.Text, difficultyAvailableStyle);
@@ -538,32 +537,32 @@ namespace UI
             difficultyStyle.fontSize = UIManager.GetFontSizeForSpace(difficultyText.Text,
                                                                      difficultyStyle,
                                                                      Mathf.RoundToInt(difficultyUnlockedLine.Height * 0.75f * Screen.height),
-                                                                     Screen.width * DIFFICULTY_PERCENTAGE - difficultyPlayButton.Width * Screen.width - 0.01f * Screen.height);
+                                                                     Screen.width * difficultyPercentage - difficultyPlayButton.Width * Screen.width - 0.01f * Screen.height);
             difficultyText.FontScale = (float)difficultyStyle.fontSize / Screen.height;
             float difficultyWidth = UIManager.GetStringWidth(difficultyText.Text, difficultyStyle);
 
             // Centres the button, the gap and the wider of the two text lines as one block.
             float totalWidth = difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height + Mathf.Max(difficultyAvailableWidth, difficultyWidth);
-            float tempLeft = (Screen.width - totalWidth) * 0.5f;
+            float blockLeft = (Screen.width - totalWidth) * 0.5f;
 
-            difficultyPlayButton.Left = tempLeft / Screen.width;
+            difficultyPlayButton.Left = blockLeft / Screen.width;
             difficultyPlayButton.Top = 0.01f;
 
-            difficultyAvailableObject.Left = (tempLeft + difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
+            difficultyAvailableObject.Left = (blockLeft + difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             difficultyAvailableObject.Top = 0.01f + (difficultyUnlockedLine.Height - 0.02f) * 0.1f;
             difficultyAvailableObject.Width = difficultyAvailableWidth / Screen.width;
             difficultyAvailableObject.Height = (difficultyUnlockedLine.Height - 0.02f) * 0.3f;
 
-            difficultyText.Left = (tempLeft + difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
+            difficultyText.Left = (blockLeft + difficultyPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             difficultyText.Top = 0.01f + (difficultyUnlockedLine.Height - 0.02f) * 0.3f;
             difficultyText.Width = difficultyWidth / Screen.width;
             difficultyText.Height = (difficultyUnlockedLine.Height - 0.02f) * 0.6f;
 
-            // Invisible label-styled hit area over the text, reaching to BUTTON_PERCENTAGE of the
+            // Invisible label-styled hit area over the text, reaching to buttonPercentage of the
             // screen width, so clicking the text also selects.
-            difficultyButton.Left = (tempLeft + difficultyUnlockedLine.Height * Screen.height) / Screen.width;
+            difficultyButton.Left = (blockLeft + difficultyUnlockedLine.Height * Screen.height) / Screen.width;
             difficultyButton.Top = 0f;
-            difficultyButton.Width = (BUTTON_PERCENTAGE * Screen.width - tempLeft - difficultyUnlockedLine.Height * Screen.height) / Screen.width;
+            difficultyButton.Width = (buttonPercentage * Screen.width - blockLeft - difficultyUnlockedLine.Height * Screen.height) / Screen.width;
             difficultyButton.Height = difficultyUnlockedLine.Height;
 
             nextPlayButton.Width = (nextLevelLine.Height - 0.02f) * Screen.height / Screen.width;
@@ -573,7 +572,7 @@ namespace UI
             nextDetailsStyle.fontSize = UIManager.GetFontSizeForSpace(nextDetailsText.Text,
                                                                       nextDetailsStyle,
                                                                       Mathf.RoundToInt(nextLevelLine.Height * 0.4f * Screen.height),
-                                                                      Screen.width * NEXT_PERCENTAGE - nextPlayButton.Width * Screen.width - 0.01f * Screen.height);
+                                                                      Screen.width * nextPercentage - nextPlayButton.Width * Screen.width - 0.01f * Screen.height);
             nextDetailsText.FontScale = (float)nextDetailsStyle.fontSize / Screen.height;
             float nextDetailsWidth = UIManager.GetStringWidth(nextDetailsText.Text, nextDetailsStyle);
 
@@ -581,29 +580,29 @@ namespace UI
             nextStyle.fontSize = UIManager.GetFontSizeForSpace(nextNameText.Text,
                                                                nextStyle,
                                                                Mathf.RoundToInt(nextLevelLine.Height * 0.75f * Screen.height),
-                                                               Screen.width * NEXT_PERCENTAGE - nextPlayButton.Width * Screen.width - 0.01f * Screen.height);
+                                                               Screen.width * nextPercentage - nextPlayButton.Width * Screen.width - 0.01f * Screen.height);
             nextNameText.FontScale = (float)nextStyle.fontSize / Screen.height;
             float nextWidth = UIManager.GetStringWidth(nextNameText.Text, nextStyle);
 
             totalWidth = nextPlayButton.Width * Screen.width + 0.01f * Screen.height + Mathf.Max(nextDetailsWidth, nextWidth);
-            tempLeft = (Screen.width - totalWidth) * 0.5f;
+            blockLeft = (Screen.width - totalWidth) * 0.5f;
 
-            nextPlayButton.Left = tempLeft / Screen.width;
+            nextPlayButton.Left = blockLeft / Screen.width;
             nextPlayButton.Top = 0.01f;
 
-            nextDetailsText.Left = (tempLeft + nextPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
+            nextDetailsText.Left = (blockLeft + nextPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             nextDetailsText.Top = 0.01f + (nextLevelLine.Height - 0.02f) * 0.1f;
             nextDetailsText.Width = nextDetailsWidth / Screen.width;
             nextDetailsText.Height = (nextLevelLine.Height - 0.02f) * 0.3f;
 
-            nextNameText.Left = (tempLeft + nextPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
+            nextNameText.Left = (blockLeft + nextPlayButton.Width * Screen.width + 0.01f * Screen.height) / Screen.width;
             nextNameText.Top = 0.01f + (nextLevelLine.Height - 0.02f) * 0.3f;
             nextNameText.Width = nextWidth / Screen.width;
             nextNameText.Height = (nextLevelLine.Height - 0.02f) * 0.6f;
 
-            nextButton.Left = (tempLeft + nextLevelLine.Height * Screen.height) / Screen.width;
+            nextButton.Left = (blockLeft + nextLevelLine.Height * Screen.height) / Screen.width;
             nextButton.Top = 0f;
-            nextButton.Width = (BUTTON_PERCENTAGE * Screen.width - tempLeft - nextLevelLine.Height * Screen.height) / Screen.width;
+            nextButton.Width = (buttonPercentage * Screen.width - blockLeft - nextLevelLine.Height * Screen.height) / Screen.width;
             nextButton.Height = nextLevelLine.Height;
 
             base.OnResize();
